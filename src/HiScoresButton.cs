@@ -1,0 +1,13 @@
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+
+public class HiScoresButton : MonoBehaviour {
+
+	public void Click () {
+		if (Social.localUser.authenticated)
+		{
+			Social.ShowLeaderboardUI();
+
+		}
+	}
+}

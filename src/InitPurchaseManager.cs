@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class InitPurchaseManager : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+
+		PurchaseManagerAndroid.init();
+	}
+}

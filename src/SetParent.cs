@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SetParent : MonoBehaviour {
+
+	void Start () {
+        transform.parent = transform.parent.parent;
+	}
+}
