@@ -250,6 +250,51 @@ public class CarMovement : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Health is held at infinity for 5 s, like during nitro.
+    /// </summary>
+    public void ActivateShield()
+    {
+        StartCoroutine(Shield());
+    }
+
+    IEnumerator Shield()
+    {
+        CarHealth health = GetComponent<CarHealth>();
+        for (float timer = 0; timer < 5; timer += Time.deltaTime)
+        {
+            health.carHealth = Mathf.Infinity;
+            yield return null;
+        }
+        health.carHealth = health.startCarHealth;
+    }
+
+    /// <summary>
+    /// For 5 s, coins within 15 units are pulled toward the cow catcher, or the car without one.
+    /// </summary>
+    public void ActivateMagnet()
+    {
+        StartCoroutine(Magnet());
+    }
+
+    IEnumerator Magnet()
+    {
+        Transform target = transform;
+        foreach (Transform child in transform)
+        {
+            if (child.tag == "CowCatcher") target = child;
+        }
+        for (float timer = 0; timer < 5; timer += Time.deltaTime)
+        {
+            foreach (Coin coin in FindObjectsOfType<Coin>())
+            {
+                if (Vector3.Distance(coin.transform.position, target.position) < 15)
+                    coin.transform.position = Vector3.Lerp(coin.transform.position, target.position, Time.deltaTime * 10);
+            }
+            yield return null;
+        }
+    }
+
     IEnumerator LerpFOV(float start, float end, float time)
     {
         float timer = 0;

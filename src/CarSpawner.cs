@@ -166,6 +166,12 @@ public class CarSpawner : MonoBehaviour
         }        
 
         lastSpawned = carToSpawn;
+        // A powerup that PowerupTimer allowed is placed with the next car spawned in a run.
+        if (PowerupTimer.canSpawn && !isMainMenu)
+        {
+            PowerupTimer.canSpawn = false;
+            SpawnPowerup();
+        }
         // Further spawns are blocked until the last car is 2 units away or destroyed; this is
         // checked once per second.
         recentlySpawned = true;

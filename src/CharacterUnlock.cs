@@ -42,7 +42,7 @@ public class CharacterUnlock : MonoBehaviour
 		recentlyUnlocked = new List<int>();
 
 		/* Check what characters are recently unlocked */
-		distance = ScoreSystem.GetDistanceScore () * 1000;
+		distance = (float)ScoreSystem.GetDistanceScore () * 1000;
 
 		/* Check if any character has been unlocked */
 		nextToUnlock = 0;

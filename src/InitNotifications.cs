@@ -39,6 +39,10 @@ public class InitNotifications : MonoBehaviour
     /// for the rest of the process.
     /// </summary>
     public static bool usedNotification = false;
+    /// <summary>
+    /// Set with the launch-notification bonus; the next character roll is free.
+    /// </summary>
+    public static bool getFreeCharacter = false;
     void OnNotificationIdLoaded(int id)
     {
         if (usedNotification)
@@ -49,6 +53,7 @@ public class InitNotifications : MonoBehaviour
         {
             Upgrades.instance.AddGearsWithAnimation(100);
             usedNotification = true;
+            getFreeCharacter = true;
         }        
     }
 

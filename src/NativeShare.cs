@@ -38,13 +38,13 @@ public class NativeShare : MonoBehaviour
     /// <param name="subject">Optional Subject</param>
     public static void Share(string shareText, string imagePath, string url, string subject = "")
     {
-		Debug.LogError("Not implemented, use UberPlugin instead");
-		return;
+		Texture2D image = new Texture2D(2, 2);
+		image.LoadImage(File.ReadAllBytes(imagePath));
+		UberPlugin.instance.ShareImage(subject, (shareText + " " + url).Trim(), image);
     }
 
     public static void Share(string shareText, string subject)
     {
-       Debug.LogError("Not implemented, use UberPlugin instead");
-		return;
+		UberPlugin.instance.ShareImage(subject, shareText, null);
     }
 }

@@ -16,6 +16,8 @@ public class PrefabPool : MonoBehaviour {
     private GameObject[] Characters;
     [SerializeField]
     private AudioClip Siren;
+    [SerializeField]
+    private RewardInfo[] Rewards;
 
     public static GameObject[] cars;
     public static GameObject coin;
@@ -24,6 +26,7 @@ public class PrefabPool : MonoBehaviour {
     public static GameObject[] powerups;
     public static GameObject[] characters;
     public static AudioClip siren;
+    public static RewardInfo[] rewards;
     public static float swatCarProbability;
 
 	// Use this for initialization
@@ -35,6 +38,7 @@ public class PrefabPool : MonoBehaviour {
         powerups = Powerups;
         characters = Characters;
         siren = Siren;
+        rewards = Rewards;
         // After a reset via ResetContainer the previous probability is kept; otherwise it starts
         // again at zero.
         if (!ResetContainer.hasReset)

@@ -92,6 +92,15 @@ public class ScoreSystem : MonoBehaviour {
 		distanceScore = Convert.ToBase64String(newDistanceScoreBytes);
 	}
 
+	public static void ResetScore () 
+	{
+		totalScore = 0;
+
+		distanceScore = Convert.ToBase64String(BitConverter.GetBytes(0));
+
+		text.text = GetDistanceScore().ToString("0.0");
+	}
+
 	public static double GetDistanceScore () 
 	{
 		return Math.Round((BitConverter.ToInt32(Convert.FromBase64String(distanceScore), 0) / 1000d), 1);

@@ -11,7 +11,7 @@ public class ShareWithFriendsButton : MonoBehaviour
 	{
 		if (success)
 		{
-			Currency.instance.AddGearsWithAnimation(10);
+			Upgrades.instance.AddGearsWithAnimation(10);
 		}
 	}
 }

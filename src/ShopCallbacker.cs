@@ -4,9 +4,9 @@ public class ShopCallbacker : MonoBehaviour {
 
     void OnDestroy()
     {
-        if (Currency.instance.livesOnDeath != null)
+        if (Upgrades.instance.livesOnDeath != null)
         {
-            Currency.instance.livesOnDeath.OnShopClose();
+            Upgrades.instance.livesOnDeath.OnShopClose();
         }
     }
 }

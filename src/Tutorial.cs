@@ -18,6 +18,13 @@ public class Tutorial : MonoBehaviour {
     private int value;
     private int dismissable;
 
+    public static Tutorial instance;
+    public int currentStage;
+
+    void Awake () {
+        instance = this;
+    }
+
 	// Use this for initialization
 	void Start () {
         // A saved page past the end of the list, for example after tips were removed, falls back

@@ -191,13 +191,13 @@ public class UnityIAPManager : MonoBehaviour, IStoreListener
             switch (e.purchasedProduct.definition.id)
             {
                 case "small_gear_pack":
-                    Currency.instance.AddGearsWithAnimation(400);
+                    Upgrades.instance.AddGearsWithAnimation(400);
                     break;
                 case "medium_gear_pack":
-                    Currency.instance.AddGearsWithAnimation(1200);
+                    Upgrades.instance.AddGearsWithAnimation(1200);
                     break;
                 case "large_gear_pack":
-                    Currency.instance.AddGearsWithAnimation(4000);
+                    Upgrades.instance.AddGearsWithAnimation(4000);
                     break;
                 default:
                     if(onPurchaseSuccess != null)

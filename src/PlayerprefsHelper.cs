@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Booleans in PlayerPrefs, stored as 1 or 0.
+/// </summary>
+public static class PlayerprefsHelper
+{
+    public static bool GetBool(string key, bool defaultValue)
+    {
+        return PlayerPrefs.GetInt(key, defaultValue ? 1 : 0) == 1;
+    }
+
+    public static void SetBool(string key, bool value)
+    {
+        PlayerPrefs.SetInt(key, value ? 1 : 0);
+    }
+}

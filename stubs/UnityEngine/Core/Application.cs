@@ -1,0 +1,153 @@
+// Stand-in for UnityEngine's Application (scene loading through Engine's registered builders, recorded requests), RuntimePlatform, SceneManagement, PlayerPrefs and Resources.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16
+    }
+
+    public static class Application
+    {
+        public static int loadedLevel { get; internal set; } = -1;
+        public static string loadedLevelName { get; internal set; } = "";
+
+        // Stand-in settings and records (host and tests set or read them).
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
+        public static string identifier { get; set; } = "com.example.game";
+        public static string lastOpenedURL;
+        public static bool quitRequested;
+        public static string lastScreenshot;
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                string p = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+                if (string.IsNullOrEmpty(p)) p = Path.Combine(Path.GetTempPath(), "engine-standin-data");
+                Directory.CreateDirectory(p);
+                return p;
+            }
+        }
+
+        // The load happens at the end of the current frame (Engine.Step).
+        public static void LoadLevel(int index)
+        {
+            if (index < 0 || index >= Engine.scenes.Count) { Debug.LogError("Scene with build index " + index + " couldn't be loaded."); return; }
+            Engine.pendingLoad = index;
+        }
+        public static void LoadLevel(string name)
+        {
+            int i = Engine.SceneIndex(name);
+            if (i < 0) Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
+            else Engine.pendingLoad = i;
+        }
+        // progress reaches 0.9 after a frame; the scene activates at a frame end once allowSceneActivation is true.
+        public static AsyncOperation LoadLevelAsync(int index)
+        {
+            var op = new AsyncOperation { sceneIndex = index };
+            if (index < 0 || index >= Engine.scenes.Count) { Debug.LogError("Scene with build index " + index + " couldn't be loaded."); op.done = true; }
+            else Engine.asyncLoads.Add(op);
+            return op;
+        }
+        public static AsyncOperation LoadLevelAsync(string name)
+        {
+            int i = Engine.SceneIndex(name);
+            if (i < 0) Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
+            return LoadLevelAsync(i);
+        }
+
+        public static void Quit() { quitRequested = true; PlayerPrefs.Save(); }
+        public static void OpenURL(string url) => lastOpenedURL = url;
+        public static void CaptureScreenshot(string filename) => lastScreenshot = filename;
+        public static void CaptureScreenshot(string filename, int superSize) => lastScreenshot = filename;
+
+        internal static void ResetRecorded() { lastOpenedURL = null; quitRequested = false; lastScreenshot = null; loadedLevel = -1; loadedLevelName = ""; }
+    }
+
+    // Only a path into the stand-in's registered assets (Engine.RegisterResource).
+    public static class Resources
+    {
+        public static Object Load(string path) => Engine.resources.TryGetValue(path, out Object o) && !Object.IsNull(o) ? o : null;
+        public static T Load<T>(string path) where T : Object => Load(path) as T;
+        public static Object Load(string path, Type systemTypeInstance) { Object o = Load(path); return o != null && systemTypeInstance.IsInstanceOfType(o) ? o : null; }
+    }
+
+    // Kept in memory, written to <persistentDataPath>/playerprefs.txt on Save (and at process exit); read on first use.
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, object> data;
+        static bool dirty;
+        static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.txt");
+
+        static Dictionary<string, object> Data
+        {
+            get
+            {
+                if (data != null) return data;
+                data = new Dictionary<string, object>();
+                AppDomain.CurrentDomain.ProcessExit += (s, e) => { if (dirty) Save(); };
+                if (!File.Exists(FilePath)) return data;
+                foreach (string line in File.ReadAllLines(FilePath))
+                {
+                    string[] p = line.Split('\t');
+                    if (p.Length != 3) continue;
+                    string key = Unpack(p[1]);
+                    if (p[0] == "i") data[key] = int.Parse(p[2]);
+                    else if (p[0] == "f") data[key] = float.Parse(p[2], System.Globalization.CultureInfo.InvariantCulture);
+                    else data[key] = Unpack(p[2]);
+                }
+                return data;
+            }
+        }
+        static string Pack(string s) => Convert.ToBase64String(Encoding.UTF8.GetBytes(s));
+        static string Unpack(string s) => Encoding.UTF8.GetString(Convert.FromBase64String(s));
+
+        static void Set(string key, object v) { Data[key] = v; dirty = true; }
+        public static void SetInt(string key, int value) => Set(key, value);
+        public static void SetFloat(string key, float value) => Set(key, value);
+        public static void SetString(string key, string value) => Set(key, value ?? "");
+        public static int GetInt(string key, int defaultValue = 0) => Data.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
+        public static float GetFloat(string key, float defaultValue = 0f) => Data.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
+        public static string GetString(string key, string defaultValue = "") => Data.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+        public static bool HasKey(string key) => Data.ContainsKey(key);
+        public static void DeleteKey(string key) { if (Data.Remove(key)) dirty = true; }
+        public static void DeleteAll()
+        {
+            Data.Clear(); dirty = false;
+            if (File.Exists(FilePath)) File.Delete(FilePath);
+        }
+        public static void Save()
+        {
+            var sb = new StringBuilder();
+            foreach (var kv in Data)
+            {
+                string t = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
+                string v = kv.Value is string s ? Pack(s) : kv.Value is float f ? f.ToString("R", System.Globalization.CultureInfo.InvariantCulture) : kv.Value.ToString();
+                sb.Append(t).Append('\t').Append(Pack(kv.Key)).Append('\t').Append(v).Append('\n');
+            }
+            File.WriteAllText(FilePath, sb.ToString());
+            dirty = false;
+        }
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public string name { get; internal set; }
+        public int buildIndex { get; internal set; }
+    }
+
+    public static class SceneManager
+    {
+        public static Scene GetActiveScene() => new Scene { name = Application.loadedLevelName, buildIndex = Application.loadedLevel };
+        public static void LoadScene(string sceneName) => Application.LoadLevel(sceneName);
+        public static void LoadScene(int sceneBuildIndex) => Application.LoadLevel(sceneBuildIndex);
+    }
+}
