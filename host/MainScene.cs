@@ -207,6 +207,7 @@ public static partial class Scenes
         Add<Camera>(cam, "fieldOfView", 60f);
         Add<CameraFollower>(cam);
         Add<CameraShake>(cam);
+        MainScenePlatform(canvasObj.transform);
         Add<CreateCharacter>(cam, "cars", new[] { traffic[0], traffic[1], traffic[2], police, playable }, "playerCharacter", player.GetComponent<Character>(), "generator", generator.transform);
         Wake();
     }
@@ -246,9 +247,4 @@ public static partial class Scenes
         Add<Citizen>(citizen, "bones", bones, "hitSounds", Clips("hit"));
         return citizen;
     }
-
-    static void SocialAuth() { }
-    static void MainMenu() { }
-    static void CharacterSelectionScreen() { }
-    static void TutorialScene() { }
 }
