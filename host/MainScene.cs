@@ -19,7 +19,7 @@ public static partial class Scenes
         GameObject catcher = Obj("CowCatcher", car, "CowCatcher");
         Box(catcher, new Vector3(0, 0.5f, 2.5f), new Vector3(2, 1, 0.5f), true);
         Add<CarMovement>(car, "carMesh", mesh.transform, "bouncyMaterial", new PhysicMaterial { name = "Bouncy" });
-        Add<CarHealth>(car);
+        Add<CarHealth>(car, "isPolice", police);
         Add<CarCollisionSounds>(car, "guardrailSounds", Clips("guardrail"), "genericCollisionSounds", Clips("generic"), "carCollisionSounds", Clips("crash"));
         Add<Animator>(car);
         Add<AudioSource>(car);
@@ -86,7 +86,7 @@ public static partial class Scenes
         GameObject pickup = Prefab(name);
         Add<SphereCollider>(pickup, "radius", 1f, "isTrigger", true);
         Add<AudioSource>(pickup);
-        Add<ExtendedAudioSource>(pickup);
+        Add<ExtendedAudioSource>(pickup, "clip", Clip(name));
         Add<T>(pickup);
         return pickup;
     }
@@ -103,9 +103,11 @@ public static partial class Scenes
     {
         GameObject[] traffic = { Car("Taxi"), Car("Van"), Car("Sedan") };
         GameObject police = Car("Police", true);
+        GameObject swat = Car("Swat", true);
         GameObject playable = Car("Hippie_Brown");
         Engine.RegisterResource("PlayableCars/Hippie_Brown", playable);
         Engine.RegisterResource("NonPlayableCars/Hippie_Brown", Car("Hippie_Brown"));
+        Engine.RegisterResource("PlayableCars/Pimp_Gold", Car("Pimp_Gold"));
         GameObject character = Prefab("Hippie_Brown");
 
         GameObject upgrades = Obj("Upgrades");
@@ -129,9 +131,9 @@ public static partial class Scenes
 
         Add<CarBucket>(Obj("CarBucket"));
         Add<PrefabPool>(Obj("PrefabPool"), "Coin", CoinPrefab("Coin", false), "Gear", CoinPrefab("Gear", true),
-            "Cars", traffic, "SwatCar", police, "Powerups", new[] { Pickup<Nitro>("Nitro"), Pickup<Repair>("Repair"), Pickup<Shield>("Shield"), Pickup<Magnet>("Magnet"), Pickup<RocketPickup>("RocketPickup") },
+            "Cars", Many(traffic[0], traffic[1], traffic[2], police), "SwatCar", swat, "Powerups", new[] { Pickup<Nitro>("Nitro"), Pickup<Repair>("Repair"), Pickup<Shield>("Shield"), Pickup<Magnet>("Magnet"), Pickup<RocketPickup>("RocketPickup") },
             "Characters", new[] { character }, "Siren", Clip("siren"), "Rewards", new RewardInfo[0]);
-        Add<ParticleManager>(Obj("ParticleManager"), "smokeEffect", Effect("Smoke").GetComponent<ParticleSystem>(), "fireEffect", Effect("Fire").GetComponent<ParticleSystem>());
+        Add<ParticleManager>(Obj("ParticleManager"), "smokeEffect", Add<ParticleSystem>(Effect("Smoke"), "simulationSpace", ParticleSystemSimulationSpace.World), "fireEffect", Add<ParticleSystem>(Effect("Fire"), "simulationSpace", ParticleSystemSimulationSpace.World));
 
         // HUD
         GameObject canvasObj = Obj("Canvas");
@@ -147,7 +149,7 @@ public static partial class Scenes
         GameObject pauseCanvas = Obj("PauseCanvas", canvasObj);
         pauseCanvas.SetActive(false);
         Add<PauseButton>(ButtonObj("PauseButton", playCanvas.transform).gameObject, "pauseCanvas", pauseCanvas, "playCanvas", playCanvas);
-        ButtonObj("ResumeButton", pauseCanvas.transform);
+        Add<PauseButton>(ButtonObj("ResumeButton", pauseCanvas.transform).gameObject, "pauseCanvas", pauseCanvas, "playCanvas", playCanvas);
         GameObject badge = Obj("Badge", gameUI);
         GameObject star = Obj("Star", badge);
         Add<Badge>(badge, "obj", star);
@@ -157,6 +159,8 @@ public static partial class Scenes
         Add<MissileButton>(missile.gameObject, "missile", MissilePrefab());
         Text countDown = Label("CountDown", canvasObj.transform);
         GameObject greyOut = Obj("GreyOut", canvasObj);
+        // The older timeScale pause, for focus loss; it counts down on its own label.
+        Add<PauseManager>(Obj("PauseManager"), "countDownText", Label("FocusCountDown", canvasObj.transform), "greyOut", greyOut);
 
         GameObject tips = Obj("Tutorial", canvasObj);
         GameObject dismiss = ButtonObj("DismissButton", tips.transform).gameObject;
@@ -170,6 +174,7 @@ public static partial class Scenes
         Text distance = Label("Distance", scoreScreen.transform);
         Add<CalculateScore>(distance.gameObject);
         GameObject highScore = Obj("HighScore", scoreScreen);
+        highScore.SetActive(false);
         GameObject rating = Obj("RatingScreen", canvasObj);
         rating.SetActive(false);
         GameObject characterCamera = Obj("CharacterCamera", scoreScreen);
@@ -181,13 +186,10 @@ public static partial class Scenes
         GameObject world = Obj("World");
         Add<NewPauseManager>(world, "countDownText", countDown, "greyOut", greyOut);
         GameObject generator = Obj("Generator", world);
-        Add<Generator>(generator, "chunkLength", 30f, "biomes", new[]
-        {
-            new Generator.BiomeChunks { type = BiomeType.CITY, chunks = new[] { Chunk("CityChunk", true) } },
-            new Generator.BiomeChunks { type = BiomeType.COUNTRY, chunks = new[] { Chunk("CountryChunk", false) } },
-        });
+        Add<Generator>(generator, "chunkLength", 30f, "biomes", RoadChunks());
         Add<ResetObjectPositions>(generator);
         Add<PowerupTimer>(generator);
+        Roadside(generator.transform);
         GameObject coins = Obj("Coins", generator);
         Add<CoinController>(coins, "currencyUpdater", gears.GetComponent<CurrencyUpdater>());
         Add<CitizenController>(Obj("Citizens", generator), "citizenPrefabs", new[] { CitizenPrefab() }, "population", 3);
@@ -201,14 +203,15 @@ public static partial class Scenes
         Add<ComboController>(player);
         Add<SphereCollider>(player, "radius", 0.5f, "isTrigger", true);
         Add<Character>(player, "canvas", canvas, "jumpTimerSpeed", 2f, "gameCanvas", gameUI, "livesDialog", LivesDialog(),
-            "calculateScoreMenu", scoreScreen, "impactDead", Clips("dead"), "impactRoof", Clips("roof"), "jumpingSound", Clips("jump"));
+            "calculateScoreMenu", UnlockScreens(canvasObj.transform, scoreScreen), "impactDead", Clips("dead"), "impactRoof", Clips("roof"), "jumpingSound", Clips("jump"));
 
         GameObject cam = Obj("Main Camera", (Transform)null, "MainCamera");
         Add<Camera>(cam, "fieldOfView", 60f);
         Add<CameraFollower>(cam);
         Add<CameraShake>(cam);
         MainScenePlatform(canvasObj.transform);
-        Add<CreateCharacter>(cam, "cars", new[] { traffic[0], traffic[1], traffic[2], police, playable }, "playerCharacter", player.GetComponent<Character>(), "generator", generator.transform);
+        Fade();
+        Add<CreateCharacter>(cam, "cars", new[] { traffic[0], traffic[1], traffic[2], police, swat, playable }, "playerCharacter", player.GetComponent<Character>(), "generator", generator.transform);
         Wake();
     }
 
@@ -225,6 +228,7 @@ public static partial class Scenes
     {
         GameObject shop = Prefab("Shop");
         Add<ShopCallbacker>(shop);
+        Add<OnClickDestroy>(ButtonObj("CloseShop", shop.transform).gameObject, "objectToDestroy", shop);
         return shop;
     }
 
@@ -233,7 +237,7 @@ public static partial class Scenes
         GameObject missile = Prefab("Missile");
         Add<SphereCollider>(missile, "radius", 0.5f);
         Add<Rigidbody>(missile, "useGravity", false);
-        Add<Missile>(missile, "acceleration", 40f, "explosionPrefab", Effect("Explosion"));
+        Add<Missile>(missile, "acceleration", 40f, "explosionPrefab", Add<ShakeScreenOnSpawn>(Effect("Explosion")).gameObject);
         return missile;
     }
 
@@ -242,6 +246,8 @@ public static partial class Scenes
         GameObject citizen = Prefab("Citizen");
         Box(citizen, new Vector3(0, 0.9f, 0), new Vector3(0.6f, 1.8f, 0.6f), true);
         Add<Animator>(citizen);
+        Add<Rigidbody>(citizen, "isKinematic", true);
+        Add<WalkRootMotion>(citizen);
         GameObject bones = Obj("Bones", citizen);
         Add<Rigidbody>(bones, "isKinematic", true);
         Add<Citizen>(citizen, "bones", bones, "hitSounds", Clips("hit"));

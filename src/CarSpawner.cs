@@ -195,7 +195,7 @@ public class CarSpawner : MonoBehaviour
 
     private void SpawnPowerup()
     {
-        GameObject powerupToSpawn = PrefabPool.powerups[Random.Range(0, PrefabPool.powerups.Length-1)];
+        GameObject powerupToSpawn = PrefabPool.powerups[Random.Range(0, PrefabPool.powerups.Length)];
         GameObject spawnedObj = (GameObject)Instantiate(powerupToSpawn, this.transform.position, Quaternion.identity);
         spawnedObj.transform.parent = ResetObjectPositions.instance.transform;
     }

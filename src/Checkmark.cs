@@ -25,7 +25,8 @@ public class Checkmark : MonoBehaviour
         timer += Time.deltaTime;
         if (timer > 3 && goToOtherScene)
         {
-            // Runs on every frame after 3 seconds while goToOtherScene is set.
+            // Once: a fade started every frame would reset the shared fade clock and never load.
+            goToOtherScene = false;
             TransitionFade.FadeAndLoadScene(otherScene);
             SecurePlayerPrefs.SetInt("DoneTutorial", 1);
         }

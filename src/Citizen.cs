@@ -126,6 +126,7 @@ public class Citizen : MonoBehaviour {
 	        bones.SetActive(false);
 
 	        isInvisible = false;
+	        wasHit = false;
 	        animator.SetFloat("Speed_f", Random.Range(0.4f, 0.5f));
 
 	        // Deactivating the object stopped the previous coroutine, so a new one is needed.

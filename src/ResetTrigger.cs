@@ -22,6 +22,12 @@ public class ResetTrigger : MonoBehaviour {
         if(positions != null) positions.Clear();
     }
 
+    void OnDestroy()
+    {
+        // The path belongs to this visit of the scene; the next visit records its own.
+        positions = null;
+    }
+
     IEnumerator Record()
     {
         while (Tutorial.instance.currentStage == 0)

@@ -15,6 +15,8 @@ public class TapToPlay : MonoBehaviour {
     {
         // Children may handle StartingGame, but no receiver is required.
         gameObject.BroadcastMessage("StartingGame", SendMessageOptions.DontRequireReceiver);
+        // NewGameAd waits for this mark, so it stays off until a game was played.
+        PlayerPrefs.SetInt("PlayedGame", 1);
         TransitionFade.FadeAndLoadScene("MainScene");
     }
 

@@ -100,6 +100,10 @@ public class Tutorial : MonoBehaviour {
         {
             NewPauseManager.instance.Initialize();
         }
+        if (PauseManager.instance)
+        {
+            PauseManager.instance.Initialize();
+        }
         if (animationPopin)
         {
             animationPopin.Initialize();
@@ -135,7 +139,7 @@ public class Tutorial : MonoBehaviour {
         {
             EndOfTutorial();
         }
-        if (value < tips.Count - 1)
+        else if (value < tips.Count - 1)
         {
             value++;
             img.sprite = tips[value];

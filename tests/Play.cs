@@ -11,9 +11,13 @@ using Xunit;
 /// </summary>
 public static class Play
 {
+    /// <summary>The folder that answers the game's web requests (UNITY_WWW_LOCAL maps its hosts here).</summary>
+    public static readonly string Web = Path.Combine(Path.GetTempPath(), "game-tests-web-" + Environment.ProcessId);
+
     static Play()
     {
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId));
+        Environment.SetEnvironmentVariable("UNITY_WWW_LOCAL", "graph.facebook.com=" + Web + ";games.example=" + Web + ";studio.example=" + Web);
         Scenes.Register();
     }
 
@@ -27,6 +31,27 @@ public static class Play
         ResetContainer.roadID = BiomeType.CITY;
         AICarPolice.chasing = false;
         PowerupTimer.canSpawn = false;
+        ResetObjectPositions.isEnabled = true;
+        // The spawn throttle's timers die with the engine: it starts unthrottled, as on a fresh start.
+        typeof(CarSpawner).GetField("carSpawnMultiplier", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 1f);
+        // The tutorial's recorded path is dropped when its scene ends, which a reset skips.
+        typeof(ResetTrigger).GetField("positions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        // The services' side outlives the engine, as on a phone: each test starts signed out, with fresh stores.
+        GooglePlayGames.PlayGamesPlatform.Reset();
+        Facebook.Unity.FB.Reset();
+        AndroidInAppPurchaseManager.ResetStore();
+        IOSInAppPurchaseManager.ResetStore();
+        UnityEngine.Purchasing.UnityPurchasing.Reset();
+        AndroidNotificationManager.Reset();
+        OneSignal.Reset();
+        Everyplay.Reset();
+        UberPlugin.instance.Reset();
+        if (Directory.Exists(Web)) Directory.Delete(Web, true);
+        Directory.CreateDirectory(Web);
+        File.WriteAllText(Path.Combine(Web, "newgamead.xml"), "<ad><enabled>false</enabled></ad>"); // the ad server: no ad unless a test serves one
+        InitNotifications.usedNotification = InitNotifications.getFreeCharacter = NewGameAd.shown = false;
+        typeof(PurchaseManagerAndroid).GetField("_isInited", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+        typeof(UnityIAPManager).GetField("initialized", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
         if (prefs != null) prefs();
         return Do("load " + scene);
     }

@@ -63,8 +63,13 @@ namespace UnityEngine
 
         public static void Quit() { quitRequested = true; PlayerPrefs.Save(); }
         public static void OpenURL(string url) => lastOpenedURL = url;
-        public static void CaptureScreenshot(string filename) => lastScreenshot = filename;
-        public static void CaptureScreenshot(string filename, int superSize) => lastScreenshot = filename;
+        // Like a phone, writes the screen as a PNG; a relative name goes under persistentDataPath.
+        public static void CaptureScreenshot(string filename) => CaptureScreenshot(filename, 1);
+        public static void CaptureScreenshot(string filename, int superSize)
+        {
+            lastScreenshot = filename;
+            File.WriteAllBytes(Path.Combine(persistentDataPath, filename), new Texture2D(Screen.width, Screen.height).EncodeToPNG());
+        }
 
         internal static void ResetRecorded() { lastOpenedURL = null; quitRequested = false; lastScreenshot = null; loadedLevel = -1; loadedLevelName = ""; }
     }
