@@ -110,24 +110,7 @@ public static partial class Scenes
         Engine.RegisterResource("PlayableCars/Pimp_Gold", Car("Pimp_Gold"));
         GameObject character = Prefab("Hippie_Brown");
 
-        GameObject upgrades = Obj("Upgrades");
-        Add<UpgradeValues>(upgrades, "values", new[]
-        {
-            new UpgradeValue { type = UpgradeType.Armor, values = new System.Collections.Generic.List<float> { 1, 2, 3 } },
-            new UpgradeValue { type = UpgradeType.Jumpdistance, values = new System.Collections.Generic.List<float> { 15, 18, 21, 24 } },
-            new UpgradeValue { type = UpgradeType.Nitro, values = new System.Collections.Generic.List<float> { 4, 5, 6 } },
-        });
-        Add<AchievementValues>(upgrades, "values", new[]
-        {
-            new AchievementValue { type = AchievementType.HitNRun, maxValue = 1 },
-            new AchievementValue { type = AchievementType.ManiacDriver, maxValue = 10 },
-            new AchievementValue { type = AchievementType.Genocide, maxValue = 100 },
-            new AchievementValue { type = AchievementType.Lucky, maxValue = 10000 },
-            new AchievementValue { type = AchievementType.PIMP, maxValue = 5 },
-            new AchievementValue { type = AchievementType.GearsOfCar, maxValue = 50 },
-        });
-        Add<Upgrades>(upgrades);
-        Add<Achievements>(upgrades);
+        Progress();
 
         Add<CarBucket>(Obj("CarBucket"));
         Add<PrefabPool>(Obj("PrefabPool"), "Coin", CoinPrefab("Coin", false), "Gear", CoinPrefab("Gear", true),

@@ -123,18 +123,7 @@ public static partial class Scenes
             Engine.RegisterResource("PlayableCars/" + name, Car(name));
         }
 
-        GameObject upgrades = Obj("Upgrades");
-        Add<UpgradeValues>(upgrades, "values", new[]
-        {
-            new UpgradeValue { type = UpgradeType.Armor, values = new List<float> { 1, 2, 3 } },
-            new UpgradeValue { type = UpgradeType.Jumpdistance, values = new List<float> { 15, 18, 21, 24 } },
-            new UpgradeValue { type = UpgradeType.Nitro, values = new List<float> { 4, 5, 6 } },
-        });
-        List<AchievementValue> goals = new List<AchievementValue>();
-        foreach (AchievementType type in System.Enum.GetValues(typeof(AchievementType))) goals.Add(new AchievementValue { type = type, maxValue = 10 });
-        Add<AchievementValues>(upgrades, "values", goals.ToArray());
-        Add<Upgrades>(upgrades);
-        Add<Achievements>(upgrades);
+        Progress();
 
         Add<CarBucket>(Obj("CarBucket"));
         Add<PrefabPool>(Obj("PrefabPool"), "Cars", new[] { Car("Taxi"), Car("Van") }, "SwatCar", Car("Police", true),

@@ -8,25 +8,7 @@ public static partial class Scenes
     /// <summary>Signs in, loads the cloud save and opens the menu; what it makes here lives on across scenes.</summary>
     static void SocialAuth()
     {
-        // The first Upgrades object wins for the whole session, so it carries what the menus' and the run's carry.
-        GameObject upgrades = Obj("Upgrades");
-        Add<UpgradeValues>(upgrades, "values", new[]
-        {
-            new UpgradeValue { type = UpgradeType.Armor, values = new System.Collections.Generic.List<float> { 1, 2, 3 } },
-            new UpgradeValue { type = UpgradeType.Jumpdistance, values = new System.Collections.Generic.List<float> { 15, 18, 21, 24 } },
-            new UpgradeValue { type = UpgradeType.Nitro, values = new System.Collections.Generic.List<float> { 4, 5, 6 } },
-        });
-        Add<AchievementValues>(upgrades, "values", new[]
-        {
-            new AchievementValue { type = AchievementType.HitNRun, maxValue = 1 },
-            new AchievementValue { type = AchievementType.ManiacDriver, maxValue = 10 },
-            new AchievementValue { type = AchievementType.Genocide, maxValue = 100 },
-            new AchievementValue { type = AchievementType.Lucky, maxValue = 10000 },
-            new AchievementValue { type = AchievementType.PIMP, maxValue = 5 },
-            new AchievementValue { type = AchievementType.GearsOfCar, maxValue = 50 },
-        });
-        Add<Upgrades>(upgrades, "animatedGear", AnimatedGear());
-        Add<Achievements>(upgrades);
+        Progress();
         Add<PrefabPool>(Obj("PrefabPool"), "Characters", System.Array.ConvertAll(CharacterNames, n => Prefab(n)), "Rewards", new RewardInfo[0]);
         GameObject uploader = Obj("SaveGameUploader");
         Add<SaveGameUploader>(uploader);

@@ -89,6 +89,32 @@ public static partial class Scenes
         return value;
     }
 
+    /// <summary>
+    /// The progress object: upgrades with their values, achievements with their goals. The first
+    /// one woken lives on across scenes, so every scene's copy is the same.
+    /// </summary>
+    static void Progress()
+    {
+        GameObject upgrades = Obj("Upgrades");
+        Add<UpgradeValues>(upgrades, "values", new[]
+        {
+            new UpgradeValue { type = UpgradeType.Armor, values = new List<float> { 1, 2, 3 } },
+            new UpgradeValue { type = UpgradeType.Jumpdistance, values = new List<float> { 15, 18, 21, 24 } },
+            new UpgradeValue { type = UpgradeType.Nitro, values = new List<float> { 4, 5, 6 } },
+        });
+        Add<AchievementValues>(upgrades, "values", new[]
+        {
+            new AchievementValue { type = AchievementType.HitNRun, maxValue = 1 },
+            new AchievementValue { type = AchievementType.ManiacDriver, maxValue = 10 },
+            new AchievementValue { type = AchievementType.Genocide, maxValue = 100 },
+            new AchievementValue { type = AchievementType.Lucky, maxValue = 10000 },
+            new AchievementValue { type = AchievementType.PIMP, maxValue = 5 },
+            new AchievementValue { type = AchievementType.GearsOfCar, maxValue = 50 },
+        });
+        Add<Upgrades>(upgrades, "animatedGear", AnimatedGear());
+        Add<Achievements>(upgrades);
+    }
+
     static void Wake()
     {
         foreach (GameObject go in roots) go.SetActive(true);

@@ -16,11 +16,7 @@ public static partial class Scenes
         GameObject playable = Car("Hippie_Brown");
         playable.GetComponent<CarMovement>().isStartCar = true;
         Engine.RegisterResource("PlayableCars/Hippie_Brown", playable);
-        GameObject upgrades = Obj("Upgrades");
-        Add<UpgradeValues>(upgrades, "values", new[] { new UpgradeValue { type = UpgradeType.Jumpdistance, values = new List<float> { 15 } } });
-        Add<AchievementValues>(upgrades, "values", new[] { new AchievementValue { type = AchievementType.Lucky, maxValue = 10000 } });
-        Add<Upgrades>(upgrades, "animatedGear", AnimatedGear());
-        Add<Achievements>(upgrades);
+        Progress();
         Add<CarBucket>(Obj("CarBucket"));
 
         GameObject canvasObj = Obj("Canvas");
@@ -169,7 +165,6 @@ public static partial class Scenes
     static partial void MainMenuProgress(Transform canvas)
     {
         Add<ResetStuff>(Obj("ResetStuff"));
-        Set(roots.Find(g => g.GetComponent<Upgrades>() != null).GetComponent<Upgrades>(), "animatedGear", AnimatedGear());
         GearCounter(canvas);
         // Idle life: a citizen and a character playing idle animations, a bobbing hint, a sliding logo.
         Add<CitizenAnimation>(Add<Animator>(Obj("IdleCitizen")).gameObject);
