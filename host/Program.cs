@@ -10,6 +10,13 @@ public static class Program
 {
     public static void Main(string[] args)
     {
+        // The game's web hosts answer from the web folder beside the host, so no run reaches them.
+        if (Environment.GetEnvironmentVariable("UNITY_WWW_LOCAL") == null)
+        {
+            string web = System.IO.Path.Combine(AppContext.BaseDirectory, "web");
+            Environment.SetEnvironmentVariable("UNITY_WWW_LOCAL", string.Join(";",
+                new[] { "games.example", "studio.example", "graph.facebook.com" }.Select(h => h + "=" + web)));
+        }
         Scenes.Register();
         Console.WriteLine(Commands.Run("load " + (args.Length > 0 ? args[0] : "SocialAuth")));
         string line;
