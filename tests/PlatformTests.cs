@@ -138,6 +138,10 @@ public class PlatformTests
         Do("wait 0.1");
         Assert.False(Shown("FriendFlag3"));
         Assert.Equal(4, Find<MeshRenderer>("FriendFlag5").material.mainTexture.width);
+
+        Start("MainMenu", () => FB.Declined.Add("user_friends"));
+        Do("click FacebookButton Click");
+        Assert.True(Shown("PermissionsDialog"));
     }
 
     [Fact]
@@ -163,6 +167,9 @@ public class PlatformTests
         Assert.Contains("gears=5", Start("SocialAuth", () => SecurePlayerPrefs.SetInt("Gears", 5)));
         PlayGamesPlatform.SavedGameData["progress"] = new byte[] { 0, 1, 2, 3, 4, 5 };
         Assert.StartsWith("[MainMenu] t=0.03 distance=0.0 gears=9", OnAnotherPhone(() => SecurePlayerPrefs.SetInt("Gears", 9)));
+        OnAnotherPhone(() => PlayGamesPlatform.SignInRefused = true);
+        Assert.StartsWith("[MainMenu]", Do("wait 0.1"));
+        Assert.False(Social.localUser.authenticated);
     }
 
     [Fact]

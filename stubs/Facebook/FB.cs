@@ -55,6 +55,7 @@ namespace Facebook.Unity
         public static string LocalUserId = "100001";
         public static string LocalUserName = "Player";
         static readonly List<string> granted = new List<string>();
+        public static readonly List<string> Declined = new List<string>(); // test control: what the player declines at login
         static readonly List<Dictionary<string, object>> friends = new List<Dictionary<string, object>>();
         static long? myScore;
 
@@ -91,7 +92,7 @@ namespace Facebook.Unity
             else
             {
                 foreach (var p in permissions ?? Enumerable.Empty<string>())
-                    if (!granted.Contains(p)) granted.Add(p);
+                    if (!granted.Contains(p) && !Declined.Contains(p)) granted.Add(p);
                 AccessToken.CurrentAccessToken = new AccessToken
                 {
                     TokenString = "token-" + LocalUserId, UserId = LocalUserId, Permissions = granted.ToArray()
@@ -180,6 +181,7 @@ namespace Facebook.Unity
             AppId = null;
             AccessToken.CurrentAccessToken = null;
             granted.Clear();
+            Declined.Clear();
             friends.Clear();
             myScore = null;
             Mobile.LastInviteLink = null;

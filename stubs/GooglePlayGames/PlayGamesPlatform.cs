@@ -109,10 +109,14 @@ namespace GooglePlayGames
             });
         }
 
+        // Test control: the player turns the sign-in down.
+        public static bool SignInRefused;
+
         // Test control: signs out and forgets the activation; the service's scores, progress and saves too unless kept.
         public static void Reset(bool keepServiceData = false)
         {
             instance = null;
+            SignInRefused = false;
             Social.Active = null;
             AchievementsUIShown = 0;
             LeaderboardUIShown = null;
@@ -130,8 +134,8 @@ namespace GooglePlayGames
             public bool authenticated { get; private set; }
             public void Authenticate(Action<bool> callback)
             {
-                authenticated = true;
-                if (callback != null) callback(true);
+                authenticated = !SignInRefused;
+                if (callback != null) callback(authenticated);
             }
         }
 
