@@ -6,12 +6,6 @@ public class AndroidMessage
     public static readonly List<AndroidMessage> Shown = new List<AndroidMessage>(); // stand-in only
 
     public string title { get; private set; }
-    public string message { get; private set; }
 
-    public static AndroidMessage Create(string title, string message)
-    {
-        var popup = new AndroidMessage { title = title, message = message };
-        Shown.Add(popup);
-        return popup;
-    }
+    public static void Create(string title, string message) { Shown.Add(new AndroidMessage { title = title }); }
 }

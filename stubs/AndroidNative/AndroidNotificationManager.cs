@@ -7,8 +7,6 @@ public class AndroidNotificationManager : SA_Singleton<AndroidNotificationManage
     public class Scheduled // stand-in only
     {
         public int id;
-        public string title;
-        public string message;
         public int seconds;
     }
 
@@ -21,14 +19,13 @@ public class AndroidNotificationManager : SA_Singleton<AndroidNotificationManage
     // Answers the id of the notification the app was opened from, -1 when none.
     public void LocadAppLaunchNotificationId()
     {
-        if (OnNotificationIdLoaded != null) OnNotificationIdLoaded(launchNotificationId);
+        OnNotificationIdLoaded?.Invoke(launchNotificationId);
     }
 
     public int ScheduleLocalNotification(string title, string message, int seconds)
     {
-        var n = new Scheduled { id = ++lastId, title = title, message = message, seconds = seconds };
-        scheduled.Add(n);
-        return n.id;
+        scheduled.Add(new Scheduled { id = ++lastId, seconds = seconds });
+        return lastId;
     }
 
     public void CancelAllLocalNotifications() { scheduled.Clear(); }

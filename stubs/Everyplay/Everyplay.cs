@@ -17,7 +17,7 @@ public static class Everyplay
     }
 
     public static void StopRecording() { recording = paused = false; }
-    public static void PauseRecording() { if (recording) paused = true; }
+    public static void PauseRecording() { paused = true; }
     public static void ResumeRecording() { paused = false; }
     public static bool IsRecording() { return recording; }
     public static bool IsPaused() { return recording && paused; }

@@ -6,15 +6,10 @@ namespace Facebook.MiniJSON
 {
     public static class Json
     {
-        // Objects become Dictionary<string, object>, arrays List<object>, numbers long (or double), null on bad input.
+        // Objects become Dictionary<string, object>, arrays List<object>, strings string, numbers long.
         public static object Deserialize(string json)
         {
-            if (json == null) return null;
-            try
-            {
-                using (var doc = JsonDocument.Parse(json)) return Convert(doc.RootElement);
-            }
-            catch (JsonException) { return null; }
+            using (var doc = JsonDocument.Parse(json)) return Convert(doc.RootElement);
         }
 
         static object Convert(JsonElement e)
@@ -30,19 +25,8 @@ namespace Facebook.MiniJSON
                     foreach (var x in e.EnumerateArray()) l.Add(Convert(x));
                     return l;
                 case JsonValueKind.String: return e.GetString();
-                case JsonValueKind.Number:
-                    long n;
-                    if (e.TryGetInt64(out n)) return n;
-                    return e.GetDouble();
-                case JsonValueKind.True: return true;
-                case JsonValueKind.False: return false;
-                default: return null;
+                default: return e.GetInt64(); // numbers, the only other kind in the Graph answers
             }
-        }
-
-        public static string Serialize(object obj)
-        {
-            return obj == null ? "null" : JsonSerializer.Serialize(obj, obj.GetType());
         }
     }
 }

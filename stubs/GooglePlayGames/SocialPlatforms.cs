@@ -4,32 +4,16 @@ using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface IUserProfile
-    {
-        string userName { get; }
-        string id { get; }
-    }
-
-    public interface ILocalUser : IUserProfile
+    public interface ILocalUser
     {
         void Authenticate(Action<bool> callback);
         bool authenticated { get; }
-    }
-
-    public interface IScore
-    {
-        string leaderboardID { get; set; }
-        long value { get; set; }
-        string userID { get; }
-        int rank { get; }
     }
 
     public interface ILeaderboard
     {
         string id { get; set; }
         void LoadScores(Action<bool> callback);
-        bool loading { get; }
-        IScore[] scores { get; }
     }
 
     public interface ISocialPlatform
@@ -39,37 +23,18 @@ namespace UnityEngine.SocialPlatforms
         void ReportProgress(string achievementID, double progress, Action<bool> callback);
         void ShowAchievementsUI();
         void ShowLeaderboardUI();
-        ILeaderboard CreateLeaderboard();
     }
 
     // The platform in place before any other is activated: nobody is signed in and every call fails.
     internal class NoSocialPlatform : ISocialPlatform, ILocalUser
     {
         public ILocalUser localUser { get { return this; } }
-        public string userName { get { return ""; } }
-        public string id { get { return "0"; } }
         public bool authenticated { get { return false; } }
-        public void Authenticate(Action<bool> callback) { if (callback != null) callback(false); }
-        public void ReportScore(long score, string board, Action<bool> callback) { if (callback != null) callback(false); }
-        public void ReportProgress(string achievementID, double progress, Action<bool> callback) { if (callback != null) callback(false); }
+        public void Authenticate(Action<bool> callback) { callback(false); }
+        public void ReportScore(long score, string board, Action<bool> callback) { callback(false); }
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback) { callback(false); }
         public void ShowAchievementsUI() { }
         public void ShowLeaderboardUI() { }
-        public ILeaderboard CreateLeaderboard() { return new Board(null); }
-
-        internal class Board : ILeaderboard
-        {
-            readonly Func<string, IScore[]> load;
-            public Board(Func<string, IScore[]> load) { this.load = load; scores = new IScore[0]; }
-            public string id { get; set; }
-            public bool loading { get { return false; } }
-            public IScore[] scores { get; private set; }
-            public void LoadScores(Action<bool> callback)
-            {
-                var found = load == null ? null : load(id);
-                if (found != null) scores = found;
-                if (callback != null) callback(found != null);
-            }
-        }
     }
 }
 
@@ -90,6 +55,5 @@ namespace UnityEngine
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { Active.ReportProgress(achievementID, progress, callback); }
         public static void ShowAchievementsUI() { Active.ShowAchievementsUI(); }
         public static void ShowLeaderboardUI() { Active.ShowLeaderboardUI(); }
-        public static ILeaderboard CreateLeaderboard() { return Active.CreateLeaderboard(); }
     }
 }

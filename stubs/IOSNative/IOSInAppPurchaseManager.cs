@@ -13,101 +13,68 @@ public class ISN_Error
 
 public class ISN_Result
 {
-    public ISN_Result(bool succeeded, ISN_Error error = null) { IsSucceeded = succeeded; Error = error; }
-    public bool IsSucceeded { get; private set; }
-    public bool IsFailed { get { return !IsSucceeded; } }
-    public ISN_Error Error { get; private set; }
+    public bool IsSucceeded { get; internal set; }
+    public ISN_Error Error { get; internal set; }
 }
 
 public class IOSStoreKitResult : ISN_Result
 {
-    public IOSStoreKitResult(string productIdentifier, InAppPurchaseState state, ISN_Error error = null)
-        : base(state != InAppPurchaseState.Failed, error)
-    {
-        ProductIdentifier = productIdentifier;
-        State = state;
-    }
-    public string ProductIdentifier { get; private set; }
-    public InAppPurchaseState State { get; private set; }
+    public string ProductIdentifier { get; internal set; }
+    public InAppPurchaseState State { get; internal set; }
 }
 
-public class IOSStoreKitRestoreResult : ISN_Result
-{
-    public IOSStoreKitRestoreResult(bool succeeded, ISN_Error error = null) : base(succeeded, error) { }
-}
+public class IOSStoreKitRestoreResult : ISN_Result { }
 
 public class IOSStoreKitVerificationResponse
 {
-    public int status;
     public string originalJSON;
 }
 
-public class IOSProductTemplate
-{
-    public string Id;
-    public string LocalizedPrice;
-}
-
 // Answers at once: the store loads the product ids it was given; a purchase fails as cancelled unless a test paid for it.
+// Restores and receipt verifications are never answered: the game asks for neither.
 public class IOSInAppPurchaseManager
 {
-    public const int SKErrorPaymentCancelled = 2, SKErrorStoreProductNotAvailable = 5;
-
     public static event Action<ISN_Result> OnStoreKitInitComplete;
     public static event Action<IOSStoreKitResult> OnTransactionComplete;
     public static event Action<IOSStoreKitRestoreResult> OnRestoreComplete;
     public static event Action<IOSStoreKitVerificationResponse> OnVerificationComplete;
 
     static IOSInAppPurchaseManager instance;
-    static readonly Dictionary<string, string> prices = new Dictionary<string, string>();
     static bool payNext;
 
     readonly List<string> productIds = new List<string>();
 
     public static IOSInAppPurchaseManager Instance { get { return instance ?? (instance = new IOSInAppPurchaseManager()); } }
 
-    public List<IOSProductTemplate> products { get; private set; }
+    public List<string> products { get; private set; } // the ids loaded by loadStore
 
-    IOSInAppPurchaseManager() { products = new List<IOSProductTemplate>(); }
-
-    public void addProductId(string productId) { if (!productIds.Contains(productId)) productIds.Add(productId); }
+    public void addProductId(string productId) { productIds.Add(productId); }
 
     public void loadStore()
     {
-        products.Clear();
-        foreach (var id in productIds)
-        {
-            string price;
-            prices.TryGetValue(id, out price);
-            products.Add(new IOSProductTemplate { Id = id, LocalizedPrice = price ?? "" });
-        }
-        if (OnStoreKitInitComplete != null) OnStoreKitInitComplete(new ISN_Result(true));
+        products = new List<string>(productIds);
+        OnStoreKitInitComplete?.Invoke(new ISN_Result { IsSucceeded = true });
     }
 
     public void buyProduct(string productId)
     {
-        IOSStoreKitResult result;
-        if (!products.Exists(p => p.Id == productId))
-            result = new IOSStoreKitResult(productId, InAppPurchaseState.Failed,
-                new ISN_Error(SKErrorStoreProductNotAvailable, "Product not available"));
-        else if (!payNext)
-            result = new IOSStoreKitResult(productId, InAppPurchaseState.Failed,
-                new ISN_Error(SKErrorPaymentCancelled, "Payment cancelled"));
+        var result = new IOSStoreKitResult { ProductIdentifier = productId, State = InAppPurchaseState.Failed };
+        if (!payNext)
+            result.Error = new ISN_Error(2, "Payment cancelled"); // SKErrorPaymentCancelled
         else
         {
             payNext = false;
-            result = new IOSStoreKitResult(productId, InAppPurchaseState.Purchased);
+            result.State = InAppPurchaseState.Purchased;
+            result.IsSucceeded = true;
         }
-        if (OnTransactionComplete != null) OnTransactionComplete(result);
+        OnTransactionComplete?.Invoke(result);
     }
 
     // Test controls.
-    public static void SetProductPrice(string productId, string price) { prices[productId] = price; }
     public static void PayNextPurchase() { payNext = true; }
 
     public static void ResetStore()
     {
-        prices.Clear();
         payNext = false;
         instance = null;
     }

@@ -22,7 +22,6 @@ internal class PlatformCallbacks : MonoBehaviour
 
     void Update()
     {
-        if (queue.Count == 0) return;
         var due = queue.ToArray();
         queue.Clear();
         foreach (var callback in due) callback();

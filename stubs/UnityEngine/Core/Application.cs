@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16
+        OSXPlayer = 1, IPhonePlayer = 8, Android = 11
     }
 
     public static class Application
@@ -18,10 +18,8 @@ namespace UnityEngine
 
         // Stand-in settings and records (host and tests set or read them).
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-        public static string identifier { get; set; } = "com.example.game";
+        public static string identifier => "com.example.game";
         public static string lastOpenedURL;
-        public static bool quitRequested;
-        public static string lastScreenshot;
 
         public static string persistentDataPath
         {
@@ -47,39 +45,27 @@ namespace UnityEngine
             else Engine.pendingLoad = i;
         }
         // progress reaches 0.9 after a frame; the scene activates at a frame end once allowSceneActivation is true.
-        public static AsyncOperation LoadLevelAsync(int index)
+        public static AsyncOperation LoadLevelAsync(string name)
         {
-            var op = new AsyncOperation { sceneIndex = index };
-            if (index < 0 || index >= Engine.scenes.Count) { Debug.LogError("Scene with build index " + index + " couldn't be loaded."); op.done = true; }
+            var op = new AsyncOperation { sceneIndex = Engine.SceneIndex(name) };
+            if (op.sceneIndex < 0) Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
             else Engine.asyncLoads.Add(op);
             return op;
         }
-        public static AsyncOperation LoadLevelAsync(string name)
-        {
-            int i = Engine.SceneIndex(name);
-            if (i < 0) Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
-            return LoadLevelAsync(i);
-        }
 
-        public static void Quit() { quitRequested = true; PlayerPrefs.Save(); }
+        public static void Quit() => PlayerPrefs.Save();
         public static void OpenURL(string url) => lastOpenedURL = url;
         // Like a phone, writes the screen as a PNG; a relative name goes under persistentDataPath.
-        public static void CaptureScreenshot(string filename) => CaptureScreenshot(filename, 1);
-        public static void CaptureScreenshot(string filename, int superSize)
-        {
-            lastScreenshot = filename;
+        public static void CaptureScreenshot(string filename) =>
             File.WriteAllBytes(Path.Combine(persistentDataPath, filename), new Texture2D(Screen.width, Screen.height).EncodeToPNG());
-        }
 
-        internal static void ResetRecorded() { lastOpenedURL = null; quitRequested = false; lastScreenshot = null; loadedLevel = -1; loadedLevelName = ""; }
+        internal static void ResetRecorded() { lastOpenedURL = null; loadedLevel = -1; loadedLevelName = ""; }
     }
 
     // Only a path into the stand-in's registered assets (Engine.RegisterResource).
     public static class Resources
     {
         public static Object Load(string path) => Engine.resources.TryGetValue(path, out Object o) && !Object.IsNull(o) ? o : null;
-        public static T Load<T>(string path) where T : Object => Load(path) as T;
-        public static Object Load(string path, Type systemTypeInstance) { Object o = Load(path); return o != null && systemTypeInstance.IsInstanceOfType(o) ? o : null; }
     }
 
     // Kept in memory, written to <persistentDataPath>/playerprefs.txt on Save (and at process exit); read on first use.
@@ -120,7 +106,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue = 0f) => Data.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Data.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteKey(string key) { if (Data.Remove(key)) dirty = true; }
         public static void DeleteAll()
         {
             Data.Clear(); dirty = false;
@@ -143,16 +128,6 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
-    }
-
-    public static class SceneManager
-    {
-        public static Scene GetActiveScene() => new Scene { name = Application.loadedLevelName, buildIndex = Application.loadedLevel };
-        public static void LoadScene(string sceneName) => Application.LoadLevel(sceneName);
-        public static void LoadScene(int sceneBuildIndex) => Application.LoadLevel(sceneBuildIndex);
-    }
+    // Nothing here is called; the namespace is there for the scripts that import it.
+    public static class SceneManager { }
 }

@@ -48,7 +48,7 @@ namespace UnityEngine
         }
 
         // Sends a message (like SendMessage, no receiver required) to every active object, e.g. OnApplicationFocus.
-        public static void Broadcast(string message, object arg = null)
+        public static void Broadcast(string message, object arg)
         {
             foreach (GameObject go in objects.ToArray()) if (!go.destroyed) go.Deliver(message, arg);
         }
@@ -61,9 +61,7 @@ namespace UnityEngine
 
         public static void Step(float dt)
         {
-            if (dt < 0f) dt = 0f;
             Time.frameCount++;
-            Time.unscaledDeltaTime = dt;
             Time.deltaTimeRaw = dt * Time.timeScale;
             Time.timeD += Time.deltaTimeRaw;
             Time.unscaledTimeD += dt;
@@ -100,9 +98,8 @@ namespace UnityEngine
             pendingLoad = -1; deferWake = false; fixedAccumulator = 0;
             Time.ResetClock();
             Input.Clear();
-            Random.InitState(Random.defaultSeed);
+            Random.InitState(0);
             Application.ResetRecorded();
-            Screen.width = 1080; Screen.height = 1920;
         }
 
         static void Kill(GameObject go)
@@ -234,24 +231,18 @@ namespace UnityEngine
                     if (!parent.done && parent.wait == co) Advance(parent);
                 return;
             }
-            object y = co.routine.Current;
-            if (y is WaitForSeconds w) co.until = Time.timeD + w.seconds;
-            else if (y is IEnumerator nested && !(y is CustomYieldInstruction)) y = StartCoroutine(co.owner, nested, null);
-            co.wait = y;
+            co.wait = co.routine.Current;
+            if (co.wait is WaitForSeconds w) co.until = Time.timeD + w.seconds;
         }
 
         static bool Ready(Coroutine co)
         {
             switch (co.wait)
             {
-                case null: return true;
                 case WaitForSeconds _: return Time.timeD >= co.until - 1e-6;
                 case Coroutine c: return c.done;
                 case CustomYieldInstruction c: return !c.keepWaiting;
-                case AsyncOperation a: return a.isDone;
-                default:
-                    PropertyInfo p = co.wait.GetType().GetProperty("isDone");
-                    return p == null || p.PropertyType != typeof(bool) || (bool)p.GetValue(co.wait);
+                default: return true;
             }
         }
 
@@ -340,7 +331,7 @@ namespace UnityEngine
                     asyncLoads.Remove(op);
                     pendingLoad = -1;
                     Load(op.sceneIndex);
-                    op.progress = 1f; op.done = true;
+                    op.progress = 1f;
                     break;
                 }
                 op.progress = 0.9f;
@@ -377,7 +368,6 @@ namespace UnityEngine
         static float scale = 1f;
 
         public static float deltaTime => inFixedStep ? fixedDeltaTime : deltaTimeRaw;
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time => (float)(inFixedStep ? fixedTimeD : timeD);
         public static float realtimeSinceStartup => (float)unscaledTimeD;
         public static int frameCount { get; internal set; }
@@ -387,7 +377,7 @@ namespace UnityEngine
         internal static void ResetClock()
         {
             timeD = unscaledTimeD = fixedTimeD = 0;
-            deltaTimeRaw = 0; unscaledDeltaTime = 0; frameCount = 0;
+            deltaTimeRaw = 0; frameCount = 0;
             scale = 1f; fixedDeltaTime = 0.02f; inFixedStep = false;
         }
     }
@@ -412,21 +402,15 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
     }
 
     public class AsyncOperation : YieldInstruction
     {
         internal int sceneIndex;
-        internal bool done;
-        public bool isDone => done;
         public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+    public enum SendMessageOptions { DontRequireReceiver = 1 }
 
     public sealed class GameObject : Object
     {
@@ -12,21 +12,16 @@ namespace UnityEngine
         internal bool activeSelfRaw = true, keepOnLoad, isAssetRoot, dying;
         Transform tr;
 
-        public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, Type.EmptyTypes) { }
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             tr = (Transform)AttachRaw(typeof(Transform));
             Engine.objects.Add(this);
-            foreach (Type t in components) AddComponent(t);
         }
 
         public Transform transform => tr;
-        public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool CompareTag(string t) => tag == t;
         public bool activeSelf => activeSelfRaw;
         public bool activeInHierarchy
         {
@@ -78,8 +73,7 @@ namespace UnityEngine
                 return tr;
             }
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && !req.IsAbstract && GetComponent(req) == null) AddComponent(req);
+                if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             Component c = AttachRaw(componentType);
             if (c is MonoBehaviour b) Engine.RefreshBehaviour(b);
             return c;
@@ -91,7 +85,6 @@ namespace UnityEngine
             return null;
         }
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-        public Component[] GetComponents(Type type) => components.FindAll(type.IsInstanceOfType).ToArray();
         public T[] GetComponents<T>()
         {
             var l = new List<T>();
@@ -123,52 +116,24 @@ namespace UnityEngine
                     foreach (Component c in t.gameObject.components) if (c is T r) return r;
             return default;
         }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var l = new List<T>();
-            for (Transform t = tr; t != null; t = t.parentRaw)
-                if (includeInactive || t.gameObject.activeInHierarchy)
-                    foreach (Component c in t.gameObject.components) if (c is T r) l.Add(r);
-            return l.ToArray();
-        }
 
         // Messages reach every MonoBehaviour of an active object, disabled ones included.
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void SendMessage(string methodName, SendMessageOptions options) => Deliver(methodName, null);
+        public void BroadcastMessage(string methodName, SendMessageOptions options)
         {
-            if (!Deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            foreach (GameObject g in Subtree()) g.Deliver(methodName, null);
         }
-        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
-        public void BroadcastMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        internal void Deliver(string methodName, object value)
         {
-            bool any = false;
-            foreach (GameObject g in Subtree()) any |= g.Deliver(methodName, value);
-            if (!any && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
-        internal bool Deliver(string methodName, object value)
-        {
-            if (!activeInHierarchy) return false;
-            bool any = false;
+            if (!activeInHierarchy) return;
             foreach (Component c in components.ToArray())
-                if (c is MonoBehaviour b && !b.destroyed && Engine.Call(b, methodName, value, true, out _)) any = true;
-            return any;
+                if (c is MonoBehaviour b && !b.destroyed) Engine.Call(b, methodName, value, true, out _);
         }
         internal List<GameObject> Subtree()
         {
             var l = new List<GameObject> { this };
             for (int i = 0; i < l.Count; i++) foreach (Transform c in l[i].tr.children) l.Add(c.gameObject);
             return l;
-        }
-
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject g in Engine.objects)
-                if (!g.destroyed && g.name == name && g.activeInHierarchy) return g;
-            return null;
         }
     }
 }

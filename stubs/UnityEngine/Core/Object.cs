@@ -31,36 +31,29 @@ namespace UnityEngine
 
         // Destroy happens at the end of the current frame (or after t seconds of game time).
         public static void Destroy(Object obj, float t = 0f) => Engine.ScheduleDestroy(obj, t);
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
             if (!IsNull(go)) go.transform.root.gameObject.keepOnLoad = true;
         }
 
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, false, default, default);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, null, false, true, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Clone(original, parent, false, true, position, rotation);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false, false, default, default);
-        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) => Cloner.Clone(original, parent, worldPositionStays, false, default, default);
-        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false, false, default, default);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, null, false, true, position, rotation);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false, false, default, default);
+        public static Object Instantiate(Object original) => Cloner.Clone(original, false, default, default);
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, true, position, rotation);
+        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, false, default, default);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, true, position, rotation);
 
-        public static Object[] FindObjectsOfType(Type type)
+        public static T[] FindObjectsOfType<T>() where T : Object
         {
-            var found = new List<Object>();
+            var found = new List<T>();
             foreach (GameObject go in Engine.objects)
             {
                 if (go.destroyed || !go.activeInHierarchy) continue;
-                if (type.IsInstanceOfType(go)) found.Add(go);
-                foreach (Component c in go.components) if (!c.destroyed && type.IsInstanceOfType(c)) found.Add(c);
+                if (go is T g) found.Add(g);
+                foreach (Component c in go.components) if (!c.destroyed && c is T t) found.Add(t);
             }
             return found.ToArray();
         }
-        public static T[] FindObjectsOfType<T>() where T : Object => Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o);
-        public static Object FindObjectOfType(Type type) { var a = FindObjectsOfType(type); return a.Length > 0 ? a[0] : null; }
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
+        public static T FindObjectOfType<T>() where T : Object { var a = FindObjectsOfType<T>(); return a.Length > 0 ? a[0] : null; }
 
         internal Object ShallowCopy() { var o = (Object)MemberwiseClone(); o.instanceId = ++lastId; return o; }
     }
@@ -74,7 +67,7 @@ namespace UnityEngine
         sealed class Skip { }
         static readonly object skip = new Skip();
 
-        public static Object Clone(Object original, Transform parent, bool worldStays, bool hasPose, Vector3 pos, Quaternion rot)
+        public static Object Clone(Object original, bool hasPose, Vector3 pos, Quaternion rot)
         {
             if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
@@ -92,18 +85,9 @@ namespace UnityEngine
             GameObject root = CopyTree(srcRoot, null, map, pairs);
             root.name = srcRoot.name + "(Clone)";
             foreach (var (s, d) in pairs) CopyFields(s, d, map, plain);
-            Transform t = root.transform, st = srcRoot.transform;
-            if (hasPose)
-            {
-                t.SetParentRaw(parent);
-                t.position = pos; t.rotation = rot;
-            }
-            else if (parent != null && !worldStays) t.SetParentRaw(parent);
-            else
-            {
-                t.localPosition = st.position; t.localRotation = st.rotation;
-                if (parent != null) t.SetParent(parent, true);
-            }
+            // The copy is a root: at the given pose, else where the original is in the world.
+            root.transform.localPosition = hasPose ? pos : srcRoot.transform.position;
+            root.transform.localRotation = hasPose ? rot : srcRoot.transform.rotation;
             Engine.Refresh(root);
             return map[original];
         }

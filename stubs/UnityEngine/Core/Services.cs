@@ -7,29 +7,17 @@ namespace UnityEngine
     // Each Log* call writes one line to Console.Out.
     public static class Debug
     {
-        public static bool isDebugBuild { get; set; }
+        public static bool isDebugBuild => false;
         static void Write(string prefix, object message) =>
             Console.Out.WriteLine(prefix + (message?.ToString() ?? "Null").Replace("\r", "").Replace('\n', ' '));
         public static void Log(object message) => Write("", message);
-        public static void Log(object message, Object context) => Write("", message);
         public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning: ", message);
-        public static void LogWarning(object message, Object context) => Write("Warning: ", message);
         public static void LogError(object message) => Write("Error: ", message);
-        public static void LogError(object message, Object context) => Write("Error: ", message);
-        public static void LogException(Exception exception) => Write("Exception: ", exception.GetType().Name + ": " + exception.Message);
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        Menu = 319, Mouse0 = 323, Mouse1, Mouse2
-    }
+    public enum KeyCode { Escape = 27 }
 
     // The host and tests drive input with the setters; button and key edges are seen for exactly one frame.
     public static class Input
@@ -70,8 +58,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1080;
-        public static int height { get; set; } = 1920;
+        public static int width => 1080;
+        public static int height => 1920;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 
@@ -80,8 +68,8 @@ namespace UnityEngine
         public static float fogEndDistance { get; set; } = 300f;
     }
 
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-    [Flags] public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
+    public enum CameraClearFlags { SolidColor = 2 }
+    public enum DepthTextureMode { Depth = 1 }
 
     // World <-> screen, one plain linear mapping: a point's camera-space offset (x, y) is divided by the view size
     // at 10 units in front of the camera, viewHeight = 2 * 10 * tan(fieldOfView / 2) and viewWidth = viewHeight *
@@ -93,10 +81,10 @@ namespace UnityEngine
         static readonly List<Camera> all = new List<Camera>();
         public Camera() { all.Add(this); }
 
-        public float fieldOfView = 60f, depth, nearClipPlane = 0.3f, farClipPlane = 1000f;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public int cullingMask = -1;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
+        public float fieldOfView = 60f, depth;
+        public CameraClearFlags clearFlags;
+        public int cullingMask;
+        public Color backgroundColor;
         public RenderTexture targetTexture;
         public DepthTextureMode depthTextureMode;
         public float aspect => (float)Screen.width / Screen.height;
@@ -125,11 +113,10 @@ namespace UnityEngine
             Vector3 v = WorldToViewportPoint(p);
             return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
         }
-        public Vector3 ViewportToWorldPoint(Vector3 v)
+        public Vector3 ScreenToWorldPoint(Vector3 s)
         {
-            float h = ViewHeight;
-            return transform.position + transform.rotation * new Vector3((v.x - 0.5f) * h * aspect, (v.y - 0.5f) * h, v.z);
+            float h = ViewHeight, vx = s.x / Screen.width, vy = s.y / Screen.height;
+            return transform.position + transform.rotation * new Vector3((vx - 0.5f) * h * aspect, (vy - 0.5f) * h, s.z);
         }
-        public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, s.z));
     }
 }

@@ -3,32 +3,27 @@ using System;
 
 namespace UnityEngine
 {
-    public enum ParticleSystemSimulationSpace { Local = 0, World = 1 }
+    public enum ParticleSystemSimulationSpace { World = 1 }
 
     public class ParticleSystem : Component
     {
         public struct Particle
         {
-            public Vector3 position;
             public Vector3 velocity;
-            public float remainingLifetime;
-            public float startLifetime;
         }
 
-        public bool playOnAwake = true;
         public float duration = 5f;
         public float startLifetime = 5f;
         public ParticleSystemSimulationSpace simulationSpace;
         [NonSerialized] bool touched, playing;
         [NonSerialized] Particle[] particles;
 
-        // Before any Play/Stop/Pause call it plays when playOnAwake and its object is active, as Unity starts it.
-        public bool isPlaying { get { return touched ? playing : playOnAwake && gameObject.activeInHierarchy; } }
+        // Before any Play/Pause call it plays when its object is active, as Unity starts it (play on awake).
+        public bool isPlaying { get { return touched ? playing : gameObject.activeInHierarchy; } }
         public int particleCount { get { return particles != null ? particles.Length : 0; } }
 
         public void Play() { touched = playing = true; }
         public void Pause() { touched = true; playing = false; }
-        public void Stop() { touched = true; playing = false; }
 
         public int GetParticles(Particle[] dest)
         {

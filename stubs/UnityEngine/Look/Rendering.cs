@@ -6,52 +6,40 @@ namespace UnityEngine
 {
     public class Shader : Object
     {
-        public static Shader Find(string name) { return new Shader { name = name }; }
+        public static Shader Find(string name) => new Shader();
     }
 
     public class Material : Object
     {
-        public Shader shader;
-        Dictionary<string, float> floats = new Dictionary<string, float>();
-        Dictionary<string, Color> colors = new Dictionary<string, Color>();
         Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 
-        public Material(Shader shader) { this.shader = shader; name = ""; }
+        public Material(Shader shader) { }
 
         public Material(Material source)
         {
             name = source.name;
-            shader = source.shader;
-            floats = new Dictionary<string, float>(source.floats);
-            colors = new Dictionary<string, Color>(source.colors);
             textures = new Dictionary<string, Texture>(source.textures);
         }
 
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+        public Texture mainTexture { get => textures.TryGetValue("_MainTex", out Texture v) ? v : null; set => SetTexture("_MainTex", value); }
 
-        public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
-        public void SetColor(string name, Color value) { colors[name] = value; }
-        public Color GetColor(string name) { Color v; return colors.TryGetValue(name, out v) ? v : Color.white; }
+        // Nothing reads the floats back here.
+        public void SetFloat(string name, float value) { }
         public void SetTexture(string name, Texture value) { textures[name] = value; }
-        public Texture GetTexture(string name) { Texture v; return textures.TryGetValue(name, out v) ? v : null; }
     }
 
     public class Renderer : Component
     {
-        bool m_Enabled = true;
+        public bool enabled = true;
         public Material[] sharedMaterials = new Material[0];
         [NonSerialized] Material m_Instance;
 
-        public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-
         public Material sharedMaterial
         {
-            get { return sharedMaterials != null && sharedMaterials.Length > 0 ? sharedMaterials[0] : null; }
+            get { return sharedMaterials.Length > 0 ? sharedMaterials[0] : null; }
             set
             {
-                if (sharedMaterials == null || sharedMaterials.Length == 0) sharedMaterials = new Material[1];
+                if (sharedMaterials.Length == 0) sharedMaterials = new Material[1];
                 sharedMaterials[0] = value;
             }
         }

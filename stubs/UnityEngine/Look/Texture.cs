@@ -5,58 +5,49 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, Default = 7 }
+    public enum TextureFormat { RGB24 = 3 }
+    public enum RenderTextureFormat { ARGB32 = 0 }
 
     public class Texture : Object
     {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
+        public int width { get; protected set; }
+        public int height { get; protected set; }
     }
 
     public class RenderTexture : Texture
     {
         public static RenderTexture active;
-        public int depth;
-        public RenderTextureFormat format;
 
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format = RenderTextureFormat.Default)
-        {
-            this.width = width; this.height = height; this.depth = depth; this.format = format;
-        }
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { this.width = width; this.height = height; }
     }
 
     public class Texture2D : Texture
     {
-        public TextureFormat format;
         byte[] rgba; // rows bottom-up, 4 bytes a pixel, as Unity orders GetPixels
 
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap)
+        public Texture2D(int width, int height)
         {
-            this.width = width; this.height = height; this.format = format;
+            this.width = width; this.height = height;
             rgba = new byte[Math.Max(0, width * height * 4)];
         }
+
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 
         static float F(byte b) { return b / 255f; }
         static byte B(float f) { return (byte)Math.Round(Math.Max(0f, Math.Min(1f, f)) * 255f); }
 
-        public Color GetPixel(int x, int y)
+        Color GetPixel(int x, int y)
         {
-            x = Math.Max(0, Math.Min(width - 1, x)); y = Math.Max(0, Math.Min(height - 1, y));
             int i = (y * width + x) * 4;
             return new Color(F(rgba[i]), F(rgba[i + 1]), F(rgba[i + 2]), F(rgba[i + 3]));
         }
 
-        public void SetPixel(int x, int y, Color c)
+        void SetPixel(int x, int y, Color c)
         {
             if (x < 0 || y < 0 || x >= width || y >= height) return;
             int i = (y * width + x) * 4;
             rgba[i] = B(c.r); rgba[i + 1] = B(c.g); rgba[i + 2] = B(c.b); rgba[i + 3] = B(c.a);
         }
-
-        public Color[] GetPixels() { return GetPixels(0, 0, width, height); }
 
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
         {
@@ -68,18 +59,15 @@ namespace UnityEngine
             return result;
         }
 
-        public void SetPixels(Color[] colors) { SetPixels(0, 0, width, height, colors); }
-
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
+        public void SetPixels(Color[] colors)
         {
-            if (colors == null || colors.Length < blockWidth * blockHeight)
+            if (colors == null || colors.Length < width * height)
                 throw new ArgumentException("Array size must be at least width*height");
-            for (int j = 0; j < blockHeight; j++)
-                for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
+            for (int j = 0; j < height; j++)
+                for (int i = 0; i < width; i++) SetPixel(i, j, colors[j * width + i]);
         }
 
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
 
         // There is no rendered screen here: the region read becomes opaque black.
         public void ReadPixels(Rect source, int destX, int destY)
@@ -155,13 +143,6 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-        {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot };
-        }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite();
     }
 }

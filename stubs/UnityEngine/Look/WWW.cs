@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         readonly object gate = new object();
@@ -14,16 +14,10 @@ namespace UnityEngine
         byte[] data;
         string err;
 
-        public string url { get; private set; }
-
         public WWW(string url)
         {
-            this.url = url;
-            string file;
-            Uri uri;
-            if (!Uri.TryCreate(url, UriKind.Absolute, out uri)) { Finish(null, "Malformed URL"); return; }
-            if (uri.IsFile) file = uri.LocalPath;
-            else file = LocalFile(uri);
+            if (!Uri.TryCreate(url, UriKind.Absolute, out Uri uri)) { Finish(null, "Malformed URL"); return; }
+            string file = LocalFile(uri);
             if (file != null)
             {
                 // Local answers are ready at once, so runs repeat exactly.
@@ -68,33 +62,28 @@ namespace UnityEngine
             lock (gate) { data = bytes ?? new byte[0]; err = error; done = true; }
         }
 
-        public bool isDone { get { lock (gate) return done; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
+        public override bool keepWaiting { get { lock (gate) return !done; } }
         public string error { get { lock (gate) return err; } }
-        public byte[] bytes { get { lock (gate) return done ? data : new byte[0]; } }
+        byte[] Bytes { get { lock (gate) return done ? data : new byte[0]; } }
         public string text
         {
             get
             {
-                var b = bytes;
+                var b = Bytes;
                 int skip = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0; // no byte order mark
                 return System.Text.Encoding.UTF8.GetString(b, skip, b.Length - skip);
             }
         }
-        public override bool keepWaiting { get { return !isDone; } }
-
         // A new texture from the downloaded image; like Unity, data that is no image gives a small 8x8 texture.
         public Texture2D texture
         {
             get
             {
                 var tex = new Texture2D(8, 8);
-                var b = bytes;
+                var b = Bytes;
                 if (b.Length > 0) tex.LoadImage(b);
                 return tex;
             }
         }
-
-        public void Dispose() { }
     }
 }

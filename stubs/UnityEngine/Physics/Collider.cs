@@ -5,44 +5,16 @@ namespace UnityEngine
 {
     public class PhysicMaterial : Object
     {
-        public float bounciness;
-        public float dynamicFriction = 0.6f;
-        public float staticFriction = 0.6f;
-
-        public PhysicMaterial() { }
-        public PhysicMaterial(string name) { this.name = name; }
+        public float bounciness, dynamicFriction, staticFriction;
     }
 
     public abstract class Collider : Component
     {
-        bool m_Enabled = true;
         public bool isTrigger;
-        public PhysicMaterial sharedMaterial;
         [NonSerialized] PhysicMaterial m_Instance;
 
-        public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-
-        // Like Unity: the first read makes a copy named "<name> (Instance)" and the collider uses it from then on.
-        public PhysicMaterial material
-        {
-            get
-            {
-                if (m_Instance == null || !ReferenceEquals(sharedMaterial, m_Instance))
-                {
-                    var src = sharedMaterial;
-                    m_Instance = new PhysicMaterial((src != null ? src.name : "Default") + " (Instance)");
-                    if (src != null)
-                    {
-                        m_Instance.bounciness = src.bounciness;
-                        m_Instance.dynamicFriction = src.dynamicFriction;
-                        m_Instance.staticFriction = src.staticFriction;
-                    }
-                    sharedMaterial = m_Instance;
-                }
-                return m_Instance;
-            }
-            set { sharedMaterial = value; }
-        }
+        // Like Unity: the first read makes the collider's own copy of its material (here always the default one).
+        public PhysicMaterial material => m_Instance ?? (m_Instance = new PhysicMaterial { name = "Default (Instance)" });
 
         public Rigidbody attachedRigidbody
         {
@@ -57,10 +29,7 @@ namespace UnityEngine
             }
         }
 
-        public Bounds bounds
-        {
-            get { Vector3 c, e; WorldBox(out c, out e); return new Bounds(c, e * 2f); }
-        }
+        public Bounds bounds { get { WorldBox(out _, out Vector3 e); return new Bounds { size = e * 2f }; } }
 
         // World axis-aligned box around the shape (for a sphere: its enclosing box).
         internal abstract void WorldBox(out Vector3 center, out Vector3 extents);

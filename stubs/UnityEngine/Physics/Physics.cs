@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Physics, RaycastHit, Collision and ContactPoint: plain overlap tests, messages, raycasts.
+// Stand-in for UnityEngine's Physics, RaycastHit and Collision: plain overlap tests, messages, raycasts.
 using System;
 using System.Collections.Generic;
 
@@ -7,27 +7,15 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public float distance { get; internal set; }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
         public Transform transform
         {
             get
             {
-                var rb = rigidbody;
+                var rb = collider != null ? collider.attachedRigidbody : null;
                 if (rb != null) return rb.transform;
                 return collider != null ? collider.transform : null;
             }
         }
-    }
-
-    public struct ContactPoint
-    {
-        public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public Collider thisCollider { get; internal set; }
-        public Collider otherCollider { get; internal set; }
     }
 
     // What the receiving side is told about the other side, as in Unity.
@@ -36,17 +24,14 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public Rigidbody rigidbody { get; internal set; }
         public Vector3 relativeVelocity { get; internal set; }
-        public ContactPoint[] contacts { get; internal set; }
         public Transform transform { get { return rigidbody != null ? rigidbody.transform : collider != null ? collider.transform : null; } }
         public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider != null ? collider.gameObject : null; } }
     }
 
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 1 << 2;
-        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
-        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+        const int DefaultRaycastLayers = ~(1 << 2), AllLayers = ~0; // rays miss the Ignore Raycast layer (2)
+        internal static readonly Vector3 gravity = new Vector3(0f, -9.81f, 0f);
         const float Touch = 1e-4f; // shapes this close count as touching
 
         struct Shape
@@ -55,29 +40,20 @@ namespace UnityEngine
             public Rigidbody rb;
             public Vector3 center, ext; // world box (for spheres: enclosing box)
             public float r;             // sphere radius, < 0 for boxes
-            public float Min(int i) { return Get(center, i) - Get(ext, i); }
-            public float Max(int i) { return Get(center, i) + Get(ext, i); }
+            public float Min(int i) { return center[i] - ext[i]; }
+            public float Max(int i) { return center[i] + ext[i]; }
         }
 
         struct Pair { public Collider a, b; public bool trigger; }
 
         static Dictionary<(int, int, bool), Pair> contacts = new Dictionary<(int, int, bool), Pair>();
 
-        static float Get(Vector3 v, int i) { return i == 0 ? v.x : i == 1 ? v.y : v.z; }
-
-        static Vector3 Set(Vector3 v, int i, float f)
-        {
-            if (i == 0) v.x = f; else if (i == 1) v.y = f; else v.z = f;
-            return v;
-        }
-
-        // Enabled colliders on active objects, with their world shapes.
+        // Colliders on active objects, with their world shapes.
         static List<Shape> Shapes(int layerMask)
         {
             var list = new List<Shape>();
             foreach (var c in Object.FindObjectsOfType<Collider>())
             {
-                if (c == null || !c.enabled || !c.gameObject.activeInHierarchy) continue;
                 if (((1 << c.gameObject.layer) & layerMask) == 0) continue;
                 var s = new Shape { c = c, rb = c.attachedRigidbody };
                 c.WorldBox(out s.center, out s.ext);
@@ -87,15 +63,10 @@ namespace UnityEngine
             return list;
         }
 
+        // The point of box s nearest to p.
         static Vector3 Closest(Shape s, Vector3 p)
         {
-            if (s.r >= 0f)
-            {
-                Vector3 d = p - s.center;
-                float m = d.magnitude;
-                return m <= s.r ? p : s.center + d * (s.r / m);
-            }
-            for (int i = 0; i < 3; i++) p = Set(p, i, Math.Max(s.Min(i), Math.Min(s.Max(i), Get(p, i))));
+            for (int i = 0; i < 3; i++) p[i] = Math.Max(s.Min(i), Math.Min(s.Max(i), p[i]));
             return p;
         }
 
@@ -105,36 +76,13 @@ namespace UnityEngine
             if (a.r >= 0f) return (Closest(b, a.center) - a.center).magnitude <= a.r + Touch;
             if (b.r >= 0f) return (Closest(a, b.center) - b.center).magnitude <= b.r + Touch;
             for (int i = 0; i < 3; i++)
-                if (Math.Abs(Get(a.center, i) - Get(b.center, i)) > Get(a.ext, i) + Get(b.ext, i) + Touch) return false;
+                if (Math.Abs(a.center[i] - b.center[i]) > a.ext[i] + b.ext[i] + Touch) return false;
             return true;
-        }
-
-        // The contact seen from a: point between the shapes, normal pointing from b towards a.
-        static ContactPoint Contact(Shape a, Shape b)
-        {
-            Vector3 pa = Closest(a, b.center), pb = Closest(b, a.center);
-            Vector3 n = Vector3.zero;
-            if (a.r < 0f && b.r < 0f)
-            {
-                float best = float.MaxValue; int axis = 1;
-                for (int i = 0; i < 3; i++)
-                {
-                    float pen = Get(a.ext, i) + Get(b.ext, i) - Math.Abs(Get(a.center, i) - Get(b.center, i));
-                    if (pen < best) { best = pen; axis = i; }
-                }
-                n = Set(n, axis, Get(a.center, axis) >= Get(b.center, axis) ? 1f : -1f);
-            }
-            else
-            {
-                n = a.center - b.center;
-                n = n.magnitude > 1e-6f ? n.normalized : new Vector3(0f, 1f, 0f);
-            }
-            return new ContactPoint { point = (pa + pb) * 0.5f, normal = n, thisCollider = a.c, otherCollider = b.c };
         }
 
         static Vector3 VelocityOf(Collider c)
         {
-            var rb = c != null ? c.attachedRigidbody : null;
+            var rb = c.attachedRigidbody;
             return rb != null ? rb.velocity : Vector3.zero;
         }
 
@@ -142,7 +90,7 @@ namespace UnityEngine
         internal static void Simulate(float dt)
         {
             foreach (var rb in Object.FindObjectsOfType<Rigidbody>())
-                if (rb != null && !rb.isKinematic && rb.gameObject.activeInHierarchy) rb.Integrate(dt);
+                if (!rb.isKinematic) rb.Integrate(dt);
 
             var shapes = Shapes(AllLayers);
             shapes.Sort((x, y) => x.Min(2).CompareTo(y.Min(2)));
@@ -193,56 +141,40 @@ namespace UnityEngine
         {
             // A destroyed partner gets no message and sends none; a disabled or inactive one still ends its contacts.
             if (self == null || other == null || !self.gameObject.activeInHierarchy) return;
-            object arg = other;
-            if (!trigger)
+            object arg = trigger ? other : new Collision
             {
-                var sa = new Shape { c = self, r = self.WorldRadius() };
-                self.WorldBox(out sa.center, out sa.ext);
-                var sb = new Shape { c = other, r = other.WorldRadius() };
-                other.WorldBox(out sb.center, out sb.ext);
-                var points = new[] { Contact(sa, sb) };
-                arg = new Collision
-                {
-                    collider = other,
-                    rigidbody = other.attachedRigidbody,
-                    relativeVelocity = VelocityOf(other) - VelocityOf(self),
-                    contacts = points
-                };
-            }
+                collider = other,
+                rigidbody = other.attachedRigidbody,
+                relativeVelocity = VelocityOf(other) - VelocityOf(self)
+            };
             GameObject go = self.gameObject;
             var rb = self.attachedRigidbody;
-            go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+            go.Deliver(message, arg);
             if (rb != null && rb.gameObject != go && rb.gameObject.activeInHierarchy)
-                rb.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
-        {
-            return Raycast(origin, direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
+                rb.gameObject.Deliver(message, arg);
         }
 
         // Nearest hit along the ray; like Unity, a shape the ray starts inside is not hit.
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask = DefaultRaycastLayers)
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity)
         {
             hitInfo = default(RaycastHit);
             if (direction.magnitude < 1e-9f) return false;
             Vector3 d = direction.normalized;
             bool found = false;
             float bestT = maxDistance;
-            foreach (var s in Shapes(layerMask))
+            foreach (var s in Shapes(DefaultRaycastLayers))
             {
-                float t; Vector3 n;
-                if (!RayShape(s, origin, d, out t, out n) || t > bestT) continue;
+                if (!RayShape(s, origin, d, out float t) || t > bestT) continue;
                 bestT = t;
                 found = true;
-                hitInfo = new RaycastHit { collider = s.c, distance = t, point = origin + d * t, normal = n };
+                hitInfo = new RaycastHit { collider = s.c };
             }
             return found;
         }
 
-        static bool RayShape(Shape s, Vector3 o, Vector3 d, out float t, out Vector3 n)
+        static bool RayShape(Shape s, Vector3 o, Vector3 d, out float t)
         {
-            t = 0f; n = Vector3.zero;
+            t = 0f;
             if (s.r >= 0f)
             {
                 Vector3 oc = o - s.center;
@@ -251,15 +183,12 @@ namespace UnityEngine
                 float disc = b * b - c;
                 if (disc < 0f) return false;
                 t = -b - (float)Math.Sqrt(disc);
-                if (t < 0f) return false;
-                n = (o + d * t - s.center).normalized;
-                return true;
+                return t >= 0f;
             }
             float near = float.NegativeInfinity, far = float.PositiveInfinity;
-            int axis = 0;
             for (int i = 0; i < 3; i++)
             {
-                float oi = Get(o, i), di = Get(d, i), lo = s.Min(i), hi = s.Max(i);
+                float oi = o[i], di = d[i], lo = s.Min(i), hi = s.Max(i);
                 if (Math.Abs(di) < 1e-9f)
                 {
                     if (oi < lo || oi > hi) return false;
@@ -267,20 +196,19 @@ namespace UnityEngine
                 }
                 float t1 = (lo - oi) / di, t2 = (hi - oi) / di;
                 if (t1 > t2) { float tmp = t1; t1 = t2; t2 = tmp; }
-                if (t1 > near) { near = t1; axis = i; }
+                if (t1 > near) near = t1;
                 if (t2 < far) far = t2;
             }
             if (near > far || far < 0f || near < 0f) return false;
             t = near;
-            n = Set(Vector3.zero, axis, Get(d, axis) > 0f ? -1f : 1f);
             return true;
         }
 
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
+        public static Collider[] OverlapSphere(Vector3 position, float radius)
         {
-            var probe = new Shape { center = position, ext = new Vector3(radius, radius, radius), r = radius };
+            var probe = new Shape { center = position, r = radius };
             var hits = new List<Collider>();
-            foreach (var s in Shapes(layerMask))
+            foreach (var s in Shapes(AllLayers))
                 if (Overlap(probe, s)) hits.Add(s.c);
             return hits.ToArray();
         }

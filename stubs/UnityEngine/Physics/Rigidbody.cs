@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Rigidbody, RigidbodyConstraints and ForceMode: velocity integrated by Physics.Simulate each fixed step.
+// Stand-in for UnityEngine's Rigidbody and RigidbodyConstraints: velocity integrated by Physics.Simulate each fixed step.
 using System;
 
 namespace UnityEngine
@@ -6,59 +6,37 @@ namespace UnityEngine
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0,
-        FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+        None = 0, FreezePositionY = 4,
+        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112
     }
-
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
 
     public class Rigidbody : Component
     {
         public Vector3 velocity;
         public float mass = 1f;
-        public float drag;
         public bool useGravity = true;
         public bool isKinematic;
         public RigidbodyConstraints constraints;
-        // Velocity change waiting for the next fixed step (forces are turned into it there).
-        [NonSerialized] internal Vector3 pendingForce, pendingDeltaV;
-
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-        {
-            switch (mode)
-            {
-                case ForceMode.Force: pendingForce += force; break;
-                case ForceMode.Acceleration: pendingForce += force * mass; break;
-                case ForceMode.Impulse: pendingDeltaV += force / Math.Max(mass, 1e-6f); break;
-                default: pendingDeltaV += force; break;
-            }
-        }
+        // Force waiting for the next fixed step (turned into a velocity change there).
+        [NonSerialized] Vector3 pendingForce;
 
         // As in Unity: along the line from the explosion to the body, fading linearly to zero at the radius.
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius,
-            float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
+        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
         {
-            Vector3 pos = transform.position;
-            Vector3 from = explosionPosition - new Vector3(0f, upwardsModifier, 0f);
-            Vector3 d = pos - from;
+            Vector3 d = transform.position - explosionPosition;
             float dist = d.magnitude;
-            if (explosionRadius > 0f && (pos - explosionPosition).magnitude > explosionRadius) return;
+            if (explosionRadius > 0f && dist > explosionRadius) return;
             float scale = explosionRadius > 0f ? 1f - Math.Min(dist / explosionRadius, 1f) : 1f;
             Vector3 dir = dist > 1e-6f ? d / dist : new Vector3(0f, 1f, 0f);
-            AddForce(dir * (explosionForce * scale), mode);
+            pendingForce += dir * (explosionForce * scale);
         }
 
         internal void Integrate(float dt)
         {
-            Vector3 v = velocity + pendingDeltaV + pendingForce * (dt / Math.Max(mass, 1e-6f));
-            pendingForce = pendingDeltaV = Vector3.zero;
+            Vector3 v = velocity + pendingForce * (dt / Math.Max(mass, 1e-6f));
+            pendingForce = Vector3.zero;
             if (useGravity) v += Physics.gravity * dt;
-            if (drag > 0f) v *= Math.Max(0f, 1f - drag * dt);
-            if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0f;
             if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0f;
-            if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0f;
             velocity = v;
             if (v.x != 0f || v.y != 0f || v.z != 0f) transform.position += v * dt;
         }

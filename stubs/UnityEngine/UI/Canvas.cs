@@ -9,18 +9,18 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-    public class GraphicRaycaster : BaseRaycaster
+    public class GraphicRaycaster : UIBehaviour
     {
         // Screen mapping of this stand-in: a graphic covers the screen rectangle centred on its world x,y
         // (pivot in the middle, as an overlay canvas places things in pixels) with half-size sizeDelta * lossyScale / 2.
-        // Hits are the active, enabled graphics with raycastTarget under this object, topmost (last drawn) first.
-        public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
+        // Hits are the active, enabled graphics under this object, topmost (last drawn) first.
+        public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {
             Graphic[] graphics = GetComponentsInChildren<Graphic>();
             for (int i = graphics.Length - 1; i >= 0; i--)
             {
                 Graphic g = graphics[i];
-                if (g == null || !g.enabled || !g.raycastTarget || !g.gameObject.activeInHierarchy) continue;
+                if (!g.enabled) continue;
                 var rt = g.transform as RectTransform;
                 if (rt == null) continue;
                 Vector3 c = rt.position, s = rt.lossyScale;
@@ -28,11 +28,7 @@ namespace UnityEngine.UI
                 float hw = System.Math.Abs(size.x * s.x) * 0.5f, hh = System.Math.Abs(size.y * s.y) * 0.5f;
                 Vector2 p = eventData.position;
                 if (p.x < c.x - hw || p.x > c.x + hw || p.y < c.y - hh || p.y > c.y + hh) continue;
-                resultAppendList.Add(new RaycastResult
-                {
-                    gameObject = g.gameObject, module = this, index = resultAppendList.Count,
-                    depth = i, screenPosition = p
-                });
+                resultAppendList.Add(new RaycastResult { gameObject = g.gameObject });
             }
         }
     }
