@@ -142,8 +142,6 @@ public static partial class Scenes
         Add<MissileButton>(missile.gameObject, "missile", MissilePrefab());
         Text countDown = Label("CountDown", canvasObj.transform);
         GameObject greyOut = Obj("GreyOut", canvasObj);
-        // The older timeScale pause, for focus loss; it counts down on its own label.
-        Add<PauseManager>(Obj("PauseManager"), "countDownText", Label("FocusCountDown", canvasObj.transform), "greyOut", greyOut);
 
         GameObject tips = Obj("Tutorial", canvasObj);
         GameObject dismiss = ButtonObj("DismissButton", tips.transform).gameObject;

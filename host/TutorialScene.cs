@@ -180,7 +180,8 @@ public static partial class Scenes
         {
             GameObject item = Obj(type.ToString(), settings);
             SettingsMenuBooleans setting = Add<SettingsMenuBooleans>(item, "type", type, "popup", popup);
-            if (type != Settings.ResetPlayerPrefs) Add<Toggle>(item).onValueChanged.AddListener(on => setting.SetSetting());
+            if (type == Settings.OnScreenControls) Add<Toggle>(item).onValueChanged.AddListener(on => setting.SetSetting());
+            if (type == Settings.GodMode) Add<Toggle>(item).onValueChanged.AddListener(on => setting.SetGodMode());
         }
     }
 }

@@ -20,6 +20,7 @@ public class CameraFollower : MonoBehaviour {
     public void SwitchTarget(Transform newTarget)
     {
         currentOffset = target == null ? offset : transform.position - newTarget.position;
+        if (target == null) transform.position = newTarget.position + offset;
         target = newTarget;
     }
 

@@ -14,6 +14,9 @@ public class CarInput : MonoBehaviour {
     void Start()
     {
         carMovement = GetComponent<CarMovement>();
+        // A boarded car keeps the throttle its AI left (0 or less while braking): the player's car
+        // drives at the one it starts with.
+        carMovement.throttle = 0.5f;
         onScreenControls = PlayerPrefs.GetInt("OnScreenControls", 0) == 1;
     }
 

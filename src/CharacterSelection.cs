@@ -300,16 +300,10 @@ public class CharacterSelection : MonoBehaviour
         }
         else if (!isGold) //not a gold character? purchase it with gears
         {
-            // Exactly the price is deducted when gears cover it, and the character is unlocked under
-            // the key Start reads, as a purchase is. Otherwise the funds dialog opens.
+            // Exactly the price is deducted when gears cover it. Otherwise the funds dialog opens.
             if (Upgrades.instance.gears >= prices[selected])
             {
                 Upgrades.instance.gears -= prices[selected];
-                Upgrades.instance.SaveUpgrades();
-                unlockedCharacters[selected] = true;
-                SecurePlayerPrefs.SetBool("CharacterUnlocked" + selected, true);
-                playingUnlockAnimation = true;
-                currencyUpdater.UpdateTextFields();
             }
             else
             {

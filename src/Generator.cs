@@ -61,6 +61,13 @@ public class Generator : MonoBehaviour {
 
     void Start()
     {
+        // A continue puts the car further along: its chunk is the first one laid, and only the road
+        // it drives from there counts.
+        if (ResetContainer.hasReset && ResetObjectPositions.car != null)
+        {
+            scoredZ = ResetObjectPositions.car.position.z - transform.position.z;
+            endZ = scoredZ - chunkLength / 2;
+        }
         Generate();
     }
 

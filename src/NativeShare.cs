@@ -38,13 +38,13 @@ public class NativeShare : MonoBehaviour
     /// <param name="subject">Optional Subject</param>
     public static void Share(string shareText, string imagePath, string url, string subject = "")
     {
-		Texture2D image = new Texture2D(2, 2);
-		image.LoadImage(File.ReadAllBytes(imagePath));
-		UberPlugin.instance.ShareImage(subject, (shareText + " " + url).Trim(), image);
+		Debug.LogError("Not implemented, use UberPlugin instead");
+		return;
     }
 
     public static void Share(string shareText, string subject)
     {
-		UberPlugin.instance.ShareImage(subject, shareText, null);
+       Debug.LogError("Not implemented, use UberPlugin instead");
+		return;
     }
 }

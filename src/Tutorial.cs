@@ -100,10 +100,6 @@ public class Tutorial : MonoBehaviour {
         {
             NewPauseManager.instance.Initialize();
         }
-        if (PauseManager.instance)
-        {
-            PauseManager.instance.Initialize();
-        }
         if (animationPopin)
         {
             animationPopin.Initialize();

@@ -175,6 +175,10 @@ public class UnityIAPManager : MonoBehaviour, IStoreListener
         {
             SecurePlayerPrefs.SetBool("removeads", true);
         }
+        else if (id == "pimp_golden_white")
+        {
+            SecurePlayerPrefs.SetBool("CharacterUnlockedPimp", true);
+        }
     }
 
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)

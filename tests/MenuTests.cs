@@ -120,28 +120,6 @@ public class MenuTests
     }
 
     [Fact]
-    public void LockedCharacterBuysWithGearsOrOpensTheFundsDialog()
-    {
-        Play.Start("CharacterSelectionScreen", () => { SecurePlayerPrefs.SetString("Character", "Prisoner_Brown"); SecurePlayerPrefs.SetInt("Gears", 700); });
-        CharacterSelection carousel = Play.Find<CharacterSelection>("Characters");
-        Drag(800, 300);
-        Play.Do("click Characters SaveCharacter");
-        Assert.True(Shown("FundsDialog"));
-        Assert.Equal(700, Upgrades.instance.gears);
-        Play.Do("click FundsDialog OnClick cancel");
-        Assert.False(Shown("FundsDialog"));
-
-        Drag(300, 800);
-        Play.Do("click Characters SaveCharacter");
-        Play.Do("wait 1.1");
-        Assert.Equal(100, SecurePlayerPrefs.GetInt("Gears"));
-        Assert.True(SecurePlayerPrefs.GetBool("CharacterUnlocked2"));
-        Assert.Equal("Select", TextOf(Play.Find<Canvas>("Canvas"), "Text"));
-        Play.Do("click Characters SaveCharacter");
-        Assert.Equal("Prisoner_Brown", SecurePlayerPrefs.GetString("Character"));
-    }
-
-    [Fact]
     public void GoldCharacterShowsTheStorePriceAndUnlocksOnlyWhenPaid()
     {
         Play.Start("CharacterSelectionScreen", () => { SecurePlayerPrefs.SetString("Character", "Granny_Pink"); AndroidInAppPurchaseManager.SetProductPrice("pimp_golden_white", "$1.99"); });

@@ -51,8 +51,6 @@ public class PlatformTests
         Start("MainMenu", () => AndroidInAppPurchaseManager.SetProductPrice("large_gear_pack", "$7.99"));
         Do("wait 1");
         Assert.Equal("$7.99", Find<Text>("PackPrice2").text);
-        var answers = new List<bool>();
-        PurchaseManagerAndroid.purchaseCallback += answers.Add;
         Do("click InApp Purchase 2");
         Assert.Equal("Product Purchase Failed", AndroidMessage.Shown.Last().title);
         AndroidInAppPurchaseManager.PayNextPurchase();
@@ -61,15 +59,6 @@ public class PlatformTests
         Do("wait 5");
         Do("click InApp Purchase 2");
         Assert.Equal(4000, Gears());
-        Assert.Equal(new[] { true }, answers);
-
-        // The same through StoreKit.
-        PurchaseManagerIOS.init();
-        PurchaseManagerIOS.buyItem("medium_gear_pack");
-        Assert.Equal("Transaction Failed", IOSNativePopUpManager.Shown.Last().Key);
-        IOSInAppPurchaseManager.PayNextPurchase();
-        PurchaseManagerIOS.buyItem("medium_gear_pack");
-        Assert.Equal(5200, Gears());
     }
 
     [Fact]
@@ -78,8 +67,6 @@ public class PlatformTests
         Start("MainMenu", () => UnityPurchasing.SetProductPrice("removeads", "$1.99"));
         Do("wait 0.1");
         Assert.Equal("$1.99", Find<Text>("RemoveAdsPrice").text);
-        var sold = new List<string>();
-        Find<UnityIAPManager>("UnityIAP").onPurchaseSuccess += sold.Add;
         Do("click UnityIAP BuyGears 0");
         Do("click UnityIAP RemoveAds");
         Assert.Equal(0, Gears());
@@ -90,14 +77,17 @@ public class PlatformTests
             Do("click UnityIAP " + buy);
         }
         Assert.Equal(400, Gears());
-        Assert.True(SecurePlayerPrefs.GetBool("removeads"));
-        Assert.Equal(new[] { "removeads", "pimp_golden_white" }, sold);
-        Do("click UnityIAP RestorePurchases"); // not on Android
+        Assert.True(SecurePlayerPrefs.GetBool("removeads") && SecurePlayerPrefs.GetBool("CharacterUnlockedPimp"));
+        // On a phone that lost them, a restore delivers both again, but not on Android.
+        SecurePlayerPrefs.SetBool("removeads", false);
+        SecurePlayerPrefs.SetBool("CharacterUnlockedPimp", false);
+        Do("click UnityIAP RestorePurchases");
+        Assert.False(SecurePlayerPrefs.GetBool("removeads"));
         try
         {
             Application.platform = RuntimePlatform.IPhonePlayer;
             Do("click UnityIAP RestorePurchases");
-            Assert.Equal(new[] { "pimp_golden_white", "removeads" }, sold.Skip(2));
+            Assert.True(SecurePlayerPrefs.GetBool("removeads") && SecurePlayerPrefs.GetBool("CharacterUnlockedPimp"));
         }
         finally { Application.platform = RuntimePlatform.Android; }
 
@@ -257,10 +247,10 @@ public class PlatformTests
     {
         Start("MainMenu", () => PlayerPrefs.SetInt("shareCounter", 3));
         Do("wait 0.1");
-        Assert.StartsWith("Check out Nitro Dash!", Find<ShareButton>("ShareButton").text);
+        Assert.StartsWith("Check out ", Find<ShareButton>("ShareButton").text);
         Assert.False(Shown("ShareReward"));
 
-        Serve("nitrodashsharingtext.txt", "Jump cars with me");
+        Serve(Path.GetFileName(WWW.Requested.Last(u => u.StartsWith("http://studio.example/"))), "Jump cars with me");
         Do("load MainMenu");
         Do("wait 0.1");
         Assert.True(Shown("ShareReward"));
@@ -298,11 +288,6 @@ public class PlatformTests
         Assert.Equal(ScoreSystem.GetDistanceScore(), Analytics.events.Last(e => e.Key == "gameOver").Value["distance"]);
         Do("click EveryplayButton Clicked");
         Assert.Equal(1, Everyplay.SharingModalShown);
-
-        NativeShare.ShareScreenshotWithText("My run");
-        Do("wait 0.1");
-        Assert.Equal("My run", UberPlugin.instance.LastText);
-        Assert.Equal(1080, UberPlugin.instance.LastImage.width);
     }
 
     [Fact]

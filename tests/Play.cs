@@ -40,7 +40,6 @@ public static class Play
         GooglePlayGames.PlayGamesPlatform.Reset();
         Facebook.Unity.FB.Reset();
         AndroidInAppPurchaseManager.ResetStore();
-        IOSInAppPurchaseManager.ResetStore();
         UnityEngine.Purchasing.UnityPurchasing.Reset();
         AndroidNotificationManager.Reset();
         OneSignal.Reset();

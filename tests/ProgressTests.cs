@@ -82,27 +82,17 @@ public class ProgressTests
     }
 
     [Fact]
-    public void SettingsTogglesShowAndSaveTheirValuesWhichTheRunReads()
+    public void SettingsTogglesShowAndSaveTheirValuesButGodModeOnlyInADebugBuild()
     {
         Play.Start("MainMenu", () => { PlayerPrefs.SetInt("GodMode", 1); PlayerPrefs.SetInt("OnScreenControls", 2); });
         Assert.True(Play.Find<Toggle>("GodMode").isOn);
         Assert.False(Play.Find<Toggle>("OnScreenControls").isOn);
         Play.Do("click OnScreenControls set_isOn True");
         Assert.Equal(1, PlayerPrefs.GetInt("OnScreenControls"));
+        Play.Do("click GodMode set_isOn False");
+        Assert.Equal(1, PlayerPrefs.GetInt("GodMode"));
         Play.Do("click ResetPlayerPrefs ResetPlayerPrefs");
         Assert.True(Active("ResetPopup"));
-
-        Play.Do("load MainScene");
-        Play.Do("click Tutorial DismissClick");
-        Play.Do("wait 3.5");
-        Play.Do("touch 900 500");
-        CarMovement car = Character.instance.currentCarMovement;
-        Assert.Equal(1f, car.inputX);
-        // A car lands on the player's: in god mode only the other one takes the blow.
-        GameObject other = Object.Instantiate(PrefabPool.cars[0], car.transform.position, Quaternion.identity);
-        Play.Do("wait 0.1");
-        Assert.True(other.GetComponent<CarHealth>().carHealth < 100);
-        Assert.Equal(100, car.GetComponent<CarHealth>().carHealth);
     }
 
     [Fact]

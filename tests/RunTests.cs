@@ -125,6 +125,7 @@ public class RunTests
 
         Do("wait 3");
         Assert.True(target.GetComponent<AICarBase>() == null && target.GetComponent<CarInput>() != null && target.usedByPlayer);
+        Assert.Equal(0.5f, target.throttle); // not what its AI left, which is 0 or less while braking
         Assert.True(On(target.name.Replace("(Clone)", "_Ragdoll(Clone)")));
     }
 
@@ -285,29 +286,6 @@ public class RunTests
 
         Do("click AutoJumpButton OnClick", "click PauseButton Pause");
         Assert.False(NewPauseManager.instance.pause || On("PauseCanvas"));
-    }
-
-    [Fact]
-    public void FocusLossStopsTimeUntilACountdownAfterReturn()
-    {
-        Run();
-        Transform car = Me.currentCarMovement.transform;
-        Engine.Broadcast("OnApplicationFocus", false);
-        Assert.True(PauseManager.instance.pause && Time.timeScale == 0);
-        Vector3 at = car.localPosition;
-        Do("wait 2");
-        Assert.Equal(at, car.localPosition);
-
-        Engine.Broadcast("OnApplicationFocus", true);
-        Do("wait 2.9");
-        Assert.True(Text("FocusCountDown") == "1" && Time.timeScale == 0);
-        Do("wait 0.2");
-        Assert.Equal("go", Text("FocusCountDown"));
-        Assert.False(PauseManager.instance.pause || Time.timeScale == 0);
-
-        Crash();
-        Engine.Broadcast("OnApplicationFocus", false);
-        Assert.False(PauseManager.instance.pause || Time.timeScale == 0);
     }
 
     [Fact]

@@ -62,7 +62,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void BiomesLastTheirSizesAndLeadToTheirSuccessorsAndAContinueResumesTheRoad()
+    public void BiomesLastTheirSizesAndLeadToTheirSuccessors()
     {
         Play.Start("MainScene");
         Scenes.Set(Gen, "chunksAhead", 40);
@@ -76,9 +76,30 @@ public class WorldTests
             Assert.Contains(ids[j], biome.allowedBiomes.Select(n => Enum.Parse<BiomeType>(n, true)));
         }
         Assert.True(ids.Distinct().Count() >= 6);
+    }
 
-        Play.Start("MainScene", () => { ResetContainer.hasReset = true; ResetContainer.roadID = BiomeType.PORT2SEA; });
-        Assert.Equal(new[] { BiomeType.PORT2SEA, BiomeType.SEA }, Roads().Take(2).Select(r => r.id));
+    /// <summary>What the lives dialog's continue leaves for the reloaded run: its car, speed, road and count.</summary>
+    static Action Continued(BiomeType road) => () =>
+    {
+        ResetContainer.hasReset = true;
+        ResetContainer.car = "Taxi";
+        ResetContainer.power = 0.5f;
+        ResetContainer.continueCount = 1;
+        ResetContainer.roadID = road;
+    };
+
+    [Fact]
+    public void AContinueResumesItsBiomeUnderTheCarAndCountsOnlyTheRoadDrivenFromThere()
+    {
+        Drive(0, Continued(BiomeType.PORT2SEA));
+        float start = Car.position.z - Gen.transform.position.z;
+        Assert.Equal(50, start);
+        Road[] roads = Roads().SkipWhile(r => r.transform.localPosition.z + 30 <= start).ToArray();
+        Assert.True(roads[0].transform.localPosition.z <= start);
+        Assert.Equal(new[] { BiomeType.PORT2SEA, BiomeType.SEA }, roads.Take(2).Select(r => r.id));
+        Assert.Equal(0, Progress(AchievementType.Lucky));
+        for (int i = 0; i < 100 && Car.position.z - Gen.transform.position.z < start + 31; i++) Play.Do("wait 0.1");
+        Assert.Equal(30, Progress(AchievementType.Lucky));
     }
 
     [Fact]
@@ -117,7 +138,7 @@ public class WorldTests
         Play.Do("wait 0.1");
         Assert.True(spawners[0] == null);
 
-        Drive(0.1f, () => ResetContainer.continueCount = 1);
+        Drive(0.1f, Continued(BiomeType.CITY));
         AICarBase[] traffic = AI.Where(a => !a.GetComponent<CarMovement>().isStartCar).ToArray();
         Assert.NotEmpty(traffic);
         Assert.All(traffic, a => Assert.True(a.transform.position.z > Camera.main.transform.position.z + RenderSettings.fogEndDistance - 5));

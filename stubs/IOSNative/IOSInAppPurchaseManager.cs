@@ -30,7 +30,7 @@ public class IOSStoreKitVerificationResponse
     public string originalJSON;
 }
 
-// Answers at once: the store loads the product ids it was given; a purchase fails as cancelled unless a test paid for it.
+// Answers at once: the store loads the product ids it was given; a purchase fails as cancelled.
 // Restores and receipt verifications are never answered: the game asks for neither.
 public class IOSInAppPurchaseManager
 {
@@ -40,7 +40,6 @@ public class IOSInAppPurchaseManager
     public static event Action<IOSStoreKitVerificationResponse> OnVerificationComplete;
 
     static IOSInAppPurchaseManager instance;
-    static bool payNext;
 
     readonly List<string> productIds = new List<string>();
 
@@ -58,25 +57,11 @@ public class IOSInAppPurchaseManager
 
     public void buyProduct(string productId)
     {
-        var result = new IOSStoreKitResult { ProductIdentifier = productId, State = InAppPurchaseState.Failed };
-        if (!payNext)
-            result.Error = new ISN_Error(2, "Payment cancelled"); // SKErrorPaymentCancelled
-        else
+        OnTransactionComplete?.Invoke(new IOSStoreKitResult
         {
-            payNext = false;
-            result.State = InAppPurchaseState.Purchased;
-            result.IsSucceeded = true;
-        }
-        OnTransactionComplete?.Invoke(result);
-    }
-
-    // Test controls.
-    public static void PayNextPurchase() { payNext = true; }
-
-    public static void ResetStore()
-    {
-        payNext = false;
-        instance = null;
+            ProductIdentifier = productId, State = InAppPurchaseState.Failed,
+            Error = new ISN_Error(2, "Payment cancelled") // SKErrorPaymentCancelled
+        });
     }
 }
 

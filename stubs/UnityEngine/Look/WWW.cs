@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's WWW: a real HTTP GET in the background; UNITY_WWW_LOCAL="host=/folder;host2=/folder2" serves hosts from local folders.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -13,9 +14,12 @@ namespace UnityEngine
         bool done;
         byte[] data;
         string err;
+        /// <summary>Every URL asked for, in order.</summary>
+        public static readonly List<string> Requested = new List<string>();
 
         public WWW(string url)
         {
+            Requested.Add(url);
             if (!Uri.TryCreate(url, UriKind.Absolute, out Uri uri)) { Finish(null, "Malformed URL"); return; }
             string file = LocalFile(uri);
             if (file != null)
