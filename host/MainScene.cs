@@ -143,12 +143,7 @@ public static partial class Scenes
         Text countDown = Label("CountDown", canvasObj.transform);
         GameObject greyOut = Obj("GreyOut", canvasObj);
 
-        GameObject tips = Obj("Tutorial", canvasObj);
-        GameObject dismiss = ButtonObj("DismissButton", tips.transform).gameObject;
-        dismiss.SetActive(false);
-        GameObject regular = Obj("Regular", tips);
-        Add<Tutorial>(tips, "img", Add<Image>(Obj("Tip", tips)), "tips", new[] { Blank("left"), Blank("right"), Blank("jump") },
-            "DismissButton", dismiss, "regular", regular);
+        Tips(canvasObj, Blank("left"), Blank("right"), Blank("jump"));
 
         GameObject scoreScreen = Obj("ScoreScreen", canvasObj);
         scoreScreen.SetActive(false);
@@ -160,7 +155,7 @@ public static partial class Scenes
         rating.SetActive(false);
         GameObject characterCamera = Obj("CharacterCamera", scoreScreen);
         characterCamera.SetActive(false);
-        Add<CalculateScoreMenu>(scoreScreen, "scores", new[] { distance.rectTransform, Label("Best", scoreScreen.transform).rectTransform },
+        Add<CalculateScoreMenu>(scoreScreen, "scores", new[] { distance.rectTransform, Label("Best", scoreScreen.transform, "Best").rectTransform },
             "highScore", highScore, "ratingScreen", rating, "characterCamera", characterCamera);
 
         // The world: everything that moves with the road lives under the generator.
@@ -196,21 +191,50 @@ public static partial class Scenes
         Wake();
     }
 
+    /// <summary>The tips popup: the tip pops in as it opens; the dismiss button shows once the tips may be closed.</summary>
+    static GameObject Tips(GameObject canvas, params Sprite[] sprites)
+    {
+        GameObject tips = Obj("Tutorial", canvas);
+        GameObject dismiss = ButtonObj("DismissButton", tips.transform).gameObject;
+        dismiss.SetActive(false);
+        GameObject tip = Obj("Tip", tips);
+        tip.AddComponent<RectTransform>();
+        Add<Tutorial>(tips, "img", Add<Image>(tip), "tips", sprites, "DismissButton", dismiss, "regular", Obj("Regular", tips),
+            "animationPopin", Add<AnimationPopin>(tips, "objects", new[] { tip.GetComponent<RectTransform>() }));
+        return tips;
+    }
+
     static GameObject LivesDialog()
     {
         GameObject dialog = Prefab("LivesDialog");
         dialog.AddComponent<RectTransform>();
         GameObject panel = Obj("Panel", dialog);
-        Add<LivesOnDeath>(panel, "shop", ShopPrefab());
+        LivesOnDeath lives = Add<LivesOnDeath>(panel, "shop", ShopPrefab());
+        Add<ScalingHeart>(Obj("Heart", panel), "ScaleAdditive", 0.5f, "livesOnDeath", lives);
+        Label("Title", panel.transform, "Continue?");
+        Wired("ContinueButton", panel.transform, lives.Continue, Character.baseContinueCost + " gears");
+        Wired("AdButton", panel.transform, lives.ContinueWithAd, "Watch an ad");
+        Wired("DeclineButton", panel.transform, lives.Decline, "No thanks");
         return dialog;
     }
 
+    /// <summary>The shop that the lives dialog and the funds dialogs open: the gear packs and a close button.</summary>
     static GameObject ShopPrefab()
     {
         GameObject shop = Prefab("Shop");
         Add<ShopCallbacker>(shop);
-        Add<OnClickDestroy>(ButtonObj("CloseShop", shop.transform).gameObject, "objectToDestroy", shop);
+        GearPacks(shop.transform);
+        Button close = ButtonObj("CloseShop", shop.transform);
+        close.onClick.AddListener(Add<OnClickDestroy>(close.gameObject, "objectToDestroy", shop).Onclick);
         return shop;
+    }
+
+    /// <summary>A button wired as the editor wires it: a click calls the method; its text says what it does.</summary>
+    static void Wired(string name, Transform parent, UnityEngine.Events.UnityAction call, string text)
+    {
+        Button button = ButtonObj(name, parent);
+        button.onClick.AddListener(call);
+        Label("Text", button.transform, text);
     }
 
     static GameObject MissilePrefab()

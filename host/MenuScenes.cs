@@ -42,6 +42,7 @@ public static partial class Scenes
         Add<ScrollRect>(garage);
         Add<ButtonPop>(garage);
         Add<CloseWithBackButton>(garage);
+        Wired("GarageButton", canvas.transform, garage.GetComponent<ButtonPop>().ToggleActive, "Garage");
         GameObject item = Obj("JumpUpgrade", Obj("Content", Obj("Viewport", garage)));
         item.AddComponent<RectTransform>();
         Add<AudioSource>(item);

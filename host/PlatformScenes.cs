@@ -1,4 +1,6 @@
 // The sign-in scene (SocialAuth) and the platform services' objects in the menus and the run.
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -10,9 +12,8 @@ public static partial class Scenes
     {
         Progress();
         Add<PrefabPool>(Obj("PrefabPool"), "Characters", System.Array.ConvertAll(CharacterNames, n => Prefab(n)), "Rewards", new RewardInfo[0]);
-        GameObject uploader = Obj("SaveGameUploader");
-        Add<SaveGameUploader>(uploader);
-        Add<PeriodicallyUploadProgress>(uploader);
+        Add<SaveGameUploader>(Obj("SaveGameUploader"));
+        Add<InitPurchaseManager>(Obj("InitPurchaseManager"));
         Add<SocialAuthentication>(Obj("SocialAuthentication"));
         Wake();
     }
@@ -34,24 +35,17 @@ public static partial class Scenes
         Add<FacebookButton>(ButtonObj("FacebookButton", canvas).gameObject, "friendScoresMenu", friendScores);
         Add<ShareWithFriendsButton>(ButtonObj("ShareWithFriends", canvas).gameObject);
 
-        // Play Games
+        // Play Games; the menu opens after sign-in, so a signed-in player's progress is uploaded here.
         Add<LeaderBoards>(Obj("LeaderBoards"));
+        Add<PeriodicallyUploadProgress>(Obj("ProgressUploader"));
         Add<AchievementButton>(ButtonObj("AchievementButton", canvas).gameObject);
         Add<HiScoresButton>(ButtonObj("HiScoresButton", canvas).gameObject);
 
         // The shop: gear packs through the Android store, and the same packs and remove-ads through Unity IAP.
         GameObject shop = Obj("Shop", canvas);
-        GameObject packs = Obj("GearPacks", shop);
-        Button[] buttons = new Button[3];
-        Text[] prices = new Text[3], iapPrices = new Text[3];
-        for (int i = 0; i < 3; i++)
-        {
-            buttons[i] = ButtonObj("Pack" + i, packs.transform);
-            buttons[i].interactable = false;
-            prices[i] = Label("PackPrice" + i, buttons[i].transform, "Loading");
-            iapPrices[i] = Label("IAPPrice" + i, shop.transform, "Loading");
-        }
-        Add<InApp>(Obj("InApp", packs), "purchaseButtons", buttons, "buttonsText", prices);
+        GearPacks(shop.transform);
+        Text[] iapPrices = new Text[3];
+        for (int i = 0; i < 3; i++) iapPrices[i] = Label("IAPPrice" + i, shop.transform, "Loading");
         Add<UnityIAPManager>(Obj("UnityIAP", shop), "buttonsText", iapPrices, "removeAdsPriceTag", Label("RemoveAdsPrice", shop.transform, "Loading"));
 
         // Ads, sharing and notifications
@@ -80,6 +74,38 @@ public static partial class Scenes
             flag.transform.localPosition = new Vector3(8, 0, 10 * i);
             Add<FriendFlag>(flag, "index", i, "meshRenderer", Add<MeshRenderer>(flag), "material", new Material((Shader)null) { name = "Flag" });
         }
+    }
+
+    /// <summary>The Android store's gear packs: a button with its price label each, and the InApp that sells them.</summary>
+    static void GearPacks(Transform shop)
+    {
+        GameObject packs = Obj("GearPacks", shop);
+        Button[] buttons = new Button[3];
+        Text[] prices = new Text[3];
+        for (int i = 0; i < 3; i++)
+        {
+            buttons[i] = ButtonObj("Pack" + i, packs.transform);
+            buttons[i].interactable = false;
+            prices[i] = Label("PackPrice" + i, buttons[i].transform, "Loading");
+        }
+        Add<InApp>(Obj("InApp", packs), "purchaseButtons", buttons, "buttonsText", prices);
+    }
+
+    /// <summary>
+    /// The products and prices the stores' consoles hold for the game: the Android store's SKUs and
+    /// Unity IAP's products, as their code names them. Purchases still answer unpaid.
+    /// </summary>
+    public static void StoreProducts()
+    {
+        var prices = new Dictionary<string, string>
+        {
+            { "small_gear_pack", "$0.99" }, { "medium_gear_pack", "$2.99" }, { "large_gear_pack", "$7.99" },
+            { "pimp_golden_white", "$1.99" }, { "removeads", "$1.99" },
+        };
+        foreach (string sku in InApp.PURCHASE_TYPES.Concat(InApp.CHARACTER_TYPES))
+            AndroidInAppPurchaseManager.SetProductPrice(sku, prices[sku]);
+        foreach (string id in UnityIAPManager.PURCHASE_TYPES.Concat(UnityIAPManager.NONCONSUMABLES))
+            UnityEngine.Purchasing.UnityPurchasing.SetProductPrice(id, prices[id]);
     }
 
     static GameObject Hidden(string name, Transform parent)

@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Program
 {
@@ -18,6 +19,7 @@ public static class Program
                 new[] { "games.example", "studio.example", "graph.facebook.com" }.Select(h => h + "=" + web)));
         }
         Scenes.Register();
+        Scenes.StoreProducts();
         Console.WriteLine(Commands.Run("load " + (args.Length > 0 ? args[0] : "SocialAuth")));
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -29,7 +31,7 @@ public static class Program
 }
 
 /// <summary>
-/// The typed commands: load, wait, click, touch, release, tilt, key. Each one answers with a
+/// The typed commands: load, wait, click, touch, release, tilt, key, look. Each one answers with a
 /// status line read back from the game's objects.
 /// </summary>
 public static class Commands
@@ -53,7 +55,7 @@ public static class Commands
                     Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
                     break;
                 case "click":
-                    Click(words[1], words[2], words.Length > 3 ? words[3] : null);
+                    Click(words[1], words.Length > 2 ? words[2] : null, words.Length > 3 ? words[3] : null);
                     Engine.Step(Frame);
                     break;
                 case "touch":
@@ -73,6 +75,8 @@ public static class Commands
                     Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
                     Engine.Step(Frame);
                     break;
+                case "look":
+                    return Look() + Status();
                 default:
                     return "unknown command: " + words[0];
             }
@@ -92,11 +96,19 @@ public static class Commands
     /// <summary>
     /// Does what a button's onClick does: calls the named public method on the first component of
     /// the named active object that has it, with the argument converted to its parameter type.
+    /// Without a method, the object's button is pressed: its onClick calls what it was wired to.
     /// </summary>
     public static void Click(string objectName, string method, string arg)
     {
         GameObject target = Find(objectName);
         if (target == null) throw new ArgumentException("no active object named " + objectName);
+        if (method == null)
+        {
+            Button button = target.GetComponent<Button>();
+            if (button == null) throw new ArgumentException(objectName + " is no button");
+            button.onClick.Invoke();
+            return;
+        }
         foreach (Component c in target.GetComponents<Component>())
         {
             MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
@@ -108,6 +120,19 @@ public static class Commands
             return;
         }
         throw new ArgumentException(objectName + " has no method " + method);
+    }
+
+    /// <summary>What is on the screen: each active text as "object: text", each active button as "[object]".</summary>
+    static string Look()
+    {
+        var lines = new System.Text.StringBuilder();
+        foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.activeInHierarchy))
+        {
+            Text text = go.GetComponent<Text>();
+            if (text != null && text.enabled) lines.AppendLine(go.name + ": " + text.text);
+            if (go.GetComponent<Button>() != null) lines.AppendLine("[" + go.name + "]");
+        }
+        return lines.ToString();
     }
 
     public static GameObject Find(string name)

@@ -31,12 +31,8 @@ public static partial class Scenes
         GameObject greyOut = Obj("GreyOut", canvasObj);
         Add<TransitionFade>(Obj("Fade", canvasObj), "mat", new Material((Shader)null));
 
-        GameObject tips = Obj("Tutorial", canvasObj);
+        GameObject tips = Tips(canvasObj, Blank("steer"), Blank("jump"));
         tips.SetActive(false);
-        GameObject dismiss = ButtonObj("DismissButton", tips.transform).gameObject;
-        dismiss.SetActive(false);
-        Add<Tutorial>(tips, "img", Add<Image>(Obj("Tip", tips)), "tips", new[] { Blank("steer"), Blank("jump") },
-            "DismissButton", dismiss, "regular", Obj("Regular", tips));
         Add<TriggerTips>(canvasObj, "tips", tips);
 
         GameObject world = Obj("World");
@@ -71,6 +67,9 @@ public static partial class Scenes
         Add<ResetTrigger>(block);
         GameObject car = Object.Instantiate(Car("Taxi"), new Vector3(Lanes[2], 0, 130), Quaternion.identity);
         car.name = "TutorialCar";
+        // It drives straight ahead with its AI off, so nothing culls it; ExplainJumping takes the
+        // AI's removal for the player's landing.
+        car.GetComponent<AICarBase>().enabled = false;
         car.GetComponent<CarMovement>().isStartCar = true;
         car.GetComponent<CarMovement>().power = 0.3f;
         car.transform.SetParent(stage.transform, true);

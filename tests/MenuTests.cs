@@ -70,7 +70,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void BackKeyPopsTheGarageOutAndResetReloadsWithoutAContinue()
+    public void BackKeyPopsTheGarageOutItsButtonBringsItBackAndResetReloadsWithoutAContinue()
     {
         Play.Start("MainMenu");
         Assert.True(CloseWithBackButton.isMenuOpen);
@@ -78,6 +78,10 @@ public class MenuTests
         Play.Do("wait 0.5");
         Assert.False(Shown("Garage"));
         Assert.False(CloseWithBackButton.isMenuOpen);
+        Play.Do("click GarageButton");
+        Assert.True(Shown("Garage") && CloseWithBackButton.isMenuOpen);
+        Play.Do("key Escape");
+        Play.Do("wait 0.5");
 
         ResetContainer.hasReset = true;
         Upgrades.instance.gears = 77;
@@ -122,7 +126,7 @@ public class MenuTests
     [Fact]
     public void GoldCharacterShowsTheStorePriceAndUnlocksOnlyWhenPaid()
     {
-        Play.Start("CharacterSelectionScreen", () => { SecurePlayerPrefs.SetString("Character", "Granny_Pink"); AndroidInAppPurchaseManager.SetProductPrice("pimp_golden_white", "$1.99"); });
+        Play.Start("CharacterSelectionScreen", () => SecurePlayerPrefs.SetString("Character", "Granny_Pink"));
         int popups = AndroidMessage.Shown.Count;
         Drag(800, 300);
         Assert.True(Shown("GoldDescription"));

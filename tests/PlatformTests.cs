@@ -48,7 +48,7 @@ public class PlatformTests
     [Fact]
     public void StoresShowPricesAndOnlyPaidPacksGrantGears()
     {
-        Start("MainMenu", () => AndroidInAppPurchaseManager.SetProductPrice("large_gear_pack", "$7.99"));
+        Start("MainMenu");
         Do("wait 1");
         Assert.Equal("$7.99", Find<Text>("PackPrice2").text);
         Do("click InApp Purchase 2");
@@ -64,7 +64,7 @@ public class PlatformTests
     [Fact]
     public void UnityIAPSellsPacksAndRemoveAdsWhichTheInterstitialRespects()
     {
-        Start("MainMenu", () => UnityPurchasing.SetProductPrice("removeads", "$1.99"));
+        Start("MainMenu");
         Do("wait 0.1");
         Assert.Equal("$1.99", Find<Text>("RemoveAdsPrice").text);
         Do("click UnityIAP BuyGears 0");
@@ -144,6 +144,8 @@ public class PlatformTests
             SecurePlayerPrefs.SetBool("CharacterUnlocked3", true);
             PlayerPrefs.SetInt("WelcomeGift", 1);
         }));
+        PlayGamesPlatform.SavedGameData["progress"] = new byte[0];
+        Do("load MainMenu"); // the menu uploads a signed-in player's progress
         Assert.NotEmpty(PlayGamesPlatform.SavedGameData["progress"]);
         Assert.StartsWith("[MainMenu] t=0.03 distance=0.0 gears=777", OnAnotherPhone());
         Assert.Equal(2, SecurePlayerPrefs.GetInt("Jumpdistance"));

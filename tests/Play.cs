@@ -41,6 +41,7 @@ public static class Play
         Facebook.Unity.FB.Reset();
         AndroidInAppPurchaseManager.ResetStore();
         UnityEngine.Purchasing.UnityPurchasing.Reset();
+        Scenes.StoreProducts();
         AndroidNotificationManager.Reset();
         OneSignal.Reset();
         Everyplay.Reset();

@@ -96,7 +96,7 @@ public class ProgressTests
     }
 
     [Fact]
-    public void TheTutorialTeachesSteeringAndJumpingThenGivesGearsAndMovesOn()
+    public void TheTutorialTeachesSteeringAndJumpingWithRetriesThenGivesGearsAndMovesOn()
     {
         Play.Start("Tutorial");
         Assert.False(Active("Tutorial"));
@@ -110,9 +110,12 @@ public class ProgressTests
         Play.Do("tilt 1");
         Play.Do("wait 2");
         Assert.True(Active("SteeringCheck"));
-        Play.Do("tilt -1");
-        Play.Do("wait 2");
         Play.Do("tilt 0");
+        // No jump: the last checkpoint sends the car back, with the car to jump on ahead again.
+        float farthest = 0;
+        for (int i = 0; i < 120 && Character.instance.transform.position.z > farthest - 100; i++, Play.Do("wait 0.25"))
+            farthest = System.Math.Max(farthest, Character.instance.transform.position.z);
+        Assert.True(Commands.Find("TutorialCar").transform.position.z > Character.instance.transform.position.z && Time.timeScale == 1);
         float slowest = 1;
         for (int i = 0; i < 80 && Character.instance.transform.parent.name != "TutorialCar"; i++)
         {

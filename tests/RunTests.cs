@@ -64,7 +64,7 @@ public class RunTests
     // Declines the continue and goes on through the unlock screens to the score.
     static void GiveUp()
     {
-        Do("click Panel Decline");
+        Do("click DeclineButton");
         if (On("RewardScreen")) Play.Do("click RewardScreen Dismiss");
         Do("wait 0.1");
         if (On("CharacterUnlock")) Play.Do("click CharacterUnlock Close");
@@ -200,9 +200,11 @@ public class RunTests
     {
         Run(() => SecurePlayerPrefs.SetInt("Gears", 5));
         Crash();
-        Do("click Panel Continue");
+        Do("click Panel Continue", "wait 1");
+        Assert.True(On("Shop(Clone)") && Text("PackPrice0") == "$0.99");
+        Do("click InApp Purchase 0"); // unpaid
         Assert.True(On("Shop(Clone)") && Upgrades.instance.gears == 5);
-        Do("click CloseShop Onclick");
+        Do("click CloseShop");
         Assert.True(!On("Shop(Clone)") && On("Panel") && Upgrades.instance.livesOnDeath == null);
 
         int ads = InterstitialAd.Created.Sum(a => a.ShowCount);
@@ -214,6 +216,22 @@ public class RunTests
         Crash();
         GiveUp();
         Assert.True(!ResetContainer.hasReset && ResetContainer.continueCount == 0 && On("ScoreScreen"));
+    }
+
+    [Fact]
+    public void LookShowsTheScreensTextsAndButtons()
+    {
+        Run();
+        Do("click PlayerCharacter Die", "wait 2.1");
+        string dialog = Commands.Run("look");
+        Assert.Contains("Title: Continue?\n[ContinueButton]\nText: 20 gears\n[AdButton]", dialog);
+        Assert.DoesNotContain("Score:", dialog);
+        GiveUp();
+        Do("wait 2");
+        Assert.Contains("Distance: 0\nBest: Best\n[ShareScore]", Commands.Run("look"));
+
+        Play.Start("CharacterSelectionScreen");
+        Assert.Contains("Counter: 1/5 Characters unlocked", Commands.Run("look"));
     }
 
     [Fact]

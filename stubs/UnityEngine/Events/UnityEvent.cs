@@ -4,7 +4,17 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
+    public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
+
+    [Serializable]
+    public class UnityEvent
+    {
+        List<UnityAction> calls = new List<UnityAction>(); // copied by Instantiate as UnityEvent<T0>'s are
+
+        public void AddListener(UnityAction call) { calls.Add(call); }
+        public void Invoke() { foreach (var d in calls.ToArray()) d(); }
+    }
 
     [Serializable]
     public abstract class UnityEvent<T0>
