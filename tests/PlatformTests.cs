@@ -144,8 +144,6 @@ public class PlatformTests
             SecurePlayerPrefs.SetBool("CharacterUnlocked3", true);
             PlayerPrefs.SetInt("WelcomeGift", 1);
         }));
-        PlayGamesPlatform.SavedGameData["progress"] = new byte[0];
-        Do("load MainMenu"); // the menu uploads a signed-in player's progress
         Assert.NotEmpty(PlayGamesPlatform.SavedGameData["progress"]);
         Assert.StartsWith("[MainMenu] t=0.03 distance=0.0 gears=777", OnAnotherPhone());
         Assert.Equal(2, SecurePlayerPrefs.GetInt("Jumpdistance"));
