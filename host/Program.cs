@@ -126,7 +126,7 @@ public static class Commands
     static string Look()
     {
         var lines = new System.Text.StringBuilder();
-        foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.activeInHierarchy))
+        foreach (GameObject go in Active())
         {
             Text text = go.GetComponent<Text>();
             if (text != null && text.enabled) lines.AppendLine(go.name + ": " + text.text);
@@ -137,8 +137,13 @@ public static class Commands
 
     public static GameObject Find(string name)
     {
-        return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
-            .FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+        return Active().FirstOrDefault(g => g.name == name);
+    }
+
+    /// <summary>The objects of the scene that are active in the hierarchy.</summary>
+    static System.Collections.Generic.IEnumerable<GameObject> Active()
+    {
+        return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.activeInHierarchy);
     }
 
     public static string Status()
