@@ -181,7 +181,8 @@ public static partial class Scenes
         Add<Character>(player, "canvas", canvas, "jumpTimerSpeed", 2f, "gameCanvas", gameUI, "livesDialog", LivesDialog(),
             "calculateScoreMenu", UnlockScreens(canvasObj.transform, scoreScreen), "impactDead", Clips("dead"), "impactRoof", Clips("roof"), "jumpingSound", Clips("jump"));
 
-        GameObject cam = Obj("Main Camera", (Transform)null, "MainCamera");
+        // The camera moves with the world when it is recentred; CameraFollower sets its world position.
+        GameObject cam = Obj("Main Camera", generator, "MainCamera");
         Add<Camera>(cam, "fieldOfView", 60f);
         Add<CameraFollower>(cam);
         Add<CameraShake>(cam);

@@ -328,4 +328,39 @@ public class RunTests
         }
         Assert.Equal(2, times[1] - times[0], 2);
     }
+
+    // Steps to the next recentre of the world; no AI car that was less than 45 m behind the camera is culled by it.
+    static float Recentre()
+    {
+        Transform world = ResetObjectPositions.instance.transform;
+        float z = world.position.z;
+        AICarBase[] near = null;
+        for (int n = 0; n < 200 && world.position.z == z; n++)
+        {
+            near = Object.FindObjectsOfType<AICarBase>().Where(c => c.transform.position.z > Camera.main.transform.position.z - 45).ToArray();
+            Play.Do("wait 0.01");
+        }
+        Assert.All(near, c => Assert.True(c != null));
+        return z - world.position.z;
+    }
+
+    [Fact]
+    public void ARecentreAtSpeedKeepsTheBoardedCarAndTheCarsBehindTheCamera()
+    {
+        Run(() => PlayerPrefs.SetInt("GodMode", 1)); // no crash ends the run at speed
+        Scenes.Set(Me, "power", 1.5f);
+        Do("wait 3");
+        Recentre();
+        Do("wait 1.2");
+        CarMovement mine = Me.currentCarMovement;
+        CarBucket.instance.allCars.First(c => c != mine && c.enabled && c.GetComponent<AICarBase>() != null).transform.position = mine.transform.position + Vector3.forward * 8;
+        Do("click AutoJumpButton OnClick");
+        for (int n = 0; n < 100 && Me.currentCarMovement == mine; n++) Play.Do("wait 0.01");
+        CarMovement target = Me.currentCarMovement;
+
+        // The player stands on the car, not yet in it, when the world is moved back by more than 60 m.
+        Assert.True(target != mine && target.GetComponent<AICarBase>() != null && Recentre() > 60 && target != null);
+        Do("wait 3");
+        Assert.True(Me.currentCarMovement == target && target.GetComponent<CarInput>() != null);
+    }
 }
