@@ -261,11 +261,11 @@ public class AICarBase : MonoBehaviour {
             this.currentLane = currentLane;
         }
 
-        // If the index no longer fits, move in one lane (3 lanes with index 3 gives lane 2).
-        // Otherwise there is a 10% chance to move out one lane, else the car stays.
+        // If the index no longer fits, move to the outermost lane left (3 lanes with index 3 or 4
+        // give lane 2). Otherwise there is a 10% chance to move out one lane, else the car stays.
         if (lanes.Count <= this.currentLane)
         {
-            SwitchLane(this.currentLane - 1);
+            SwitchLane(lanes.Count - 1);
         }
         else if (lanes.Count > this.currentLane + 1 && Random.value > 0.9f)
         {

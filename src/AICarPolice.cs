@@ -57,10 +57,11 @@ public class AICarPolice : AICarBase
 
         audioSource = GetComponent<AudioSource>();
 
+        // Kept so EndPursuit can restore the original power. Saved before the loop starts, since
+        // its first pass may already join a chase.
+        startPower = GetComponent<CarMovement>().power;
 		// Resolves to this class's UpdateCoroutine, which hides the base one.
 		StartCoroutine(UpdateCoroutine ());
-        // Kept so EndPursuit can restore the original power.
-        startPower = GetComponent<CarMovement>().power;
     }
 
     public static void StartChase()
@@ -125,8 +126,8 @@ public class AICarPolice : AICarBase
     }
 
     /// <summary>
-    /// Hides the base Move. With stickToLane off, only the side flip is applied to whatever inputX
-    /// holds.
+    /// Hides the base Move. With stickToLane off, inputX keeps the chase steering, which Pursuit
+    /// already gave in the car's own terms.
     /// </summary>
     void Move()
     {
@@ -154,7 +155,7 @@ public class AICarPolice : AICarBase
             }
         }
 
-        if (!rightSide)
+        if (stickToLane && !rightSide)
         {
             inputX = -inputX;
         }
@@ -195,11 +196,10 @@ public class AICarPolice : AICarBase
 
     void StartPursuit()
     {
-        // Player power plus 0.6, so a player at 2.0 gives the police 2.6.
-        GetComponent<CarMovement>().power = Character.instance.currentCarMovement.power + 0.6f;
-
         if (Character.instance.currentCarMovement != null)
         {
+            // Player power plus 0.6, so a player at 2.0 gives the police 2.6.
+            GetComponent<CarMovement>().power = Character.instance.currentCarMovement.power + 0.6f;
             target = Character.instance.currentCarMovement.transform;
         }
         defaultThrottle = 1f;
@@ -270,6 +270,12 @@ public class AICarPolice : AICarBase
             {
                 inputX = -1.0f;
             }
+
+            // Toward the target in world x; a car facing the other way steers the other way.
+            if (!rightSide)
+            {
+                inputX = -inputX;
+            }
         }
         else
         {
@@ -290,9 +296,12 @@ public class AICarPolice : AICarBase
 
         // Check for end of pursuit
 
+        // The car drops out, and one left behind is culled at once, before the shared chasing flag
+        // can start its pursuit again.
         if (Vector3.Distance(transform.position, target.position) > 100)
         {
             EndPursuit();
+            Cull();
         }
     }
 

@@ -239,7 +239,6 @@ public class Character : MonoBehaviour {
                 {
                     jumping = false;
                     jumpTimer = 0;
-                    currentCarMovement = hit.collider.GetComponent<CarMovement>();
                     SwitchCar(hit.collider.gameObject);
                     return;
                 }
@@ -288,7 +287,6 @@ public class Character : MonoBehaviour {
                     jumping = false;
                     altJump = false;
                     jumpTimer = 0;
-                    currentCarMovement = hit.collider.GetComponent<CarMovement>();
                     SwitchCar(hit.collider.gameObject);
                     return;
                 }
@@ -378,9 +376,9 @@ public class Character : MonoBehaviour {
         SpawnRagdoll();
         currentCarMovement.enabled = true;
         currentCarMovement.usedByPlayer = true;
-        // Cars rotated more than 20 degrees play a straightening animation. CarMovement puts off
-        // nitro until that is done.
-        if (currentCar.transform.eulerAngles.y > 20f)
+        // Cars rotated more than 20 degrees either way play a straightening animation. CarMovement
+        // puts off nitro until that is done.
+        if (currentCar.transform.eulerAngles.y > 20f && currentCar.transform.eulerAngles.y < 340f)
         {
             currentCar.GetComponent<Animator>().SetTrigger("Rotate");
             currentCarMovement.StartCoroutine("StartRotate");

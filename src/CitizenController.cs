@@ -75,6 +75,8 @@ public class CitizenController : MonoBehaviour {
                     citizens[i].gameObject.SetActive(false);
                     citizenPool.Add(citizens[i].gameObject);
                     citizens.RemoveAt(i);
+                    // The next citizen has moved into this index.
+                    i--;
                 }
             }
         }

@@ -90,7 +90,7 @@ public class ParticleManager : MonoBehaviour {
 
     ParticleSystem instantiate(ParticleSystem prefab, Quaternion rotation, Vector3 position, bool autodestroy)
     {
-        var clone = Instantiate(prefab, position, Quaternion.identity) as ParticleSystem;
+        var clone = Instantiate(prefab, position, rotation) as ParticleSystem;
         if (autodestroy)
         {
             // One particle lifetime plus the emission duration, so the last particle finishes
