@@ -33,6 +33,8 @@ public class ButtonPop : MonoBehaviour
     public void PopOut ()
     {
 		StopAllCoroutines();
+		// A pop cut short here would otherwise leave the flag set for good.
+		popping = false;
 
 		if (gameObject.activeInHierarchy)
 		{

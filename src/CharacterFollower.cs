@@ -22,7 +22,7 @@ public class CharacterFollower : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        Vector2 posOnScreen = Camera.main.WorldToViewportPoint(Character.instance.transform.position);
+        Vector2 posOnScreen = Camera.main.WorldToViewportPoint(worldCharacter.transform.position);
 
         // Maps viewport 0..1 to canvas coordinates centred on the middle. For example, x 0.75 on
         // an 800-wide canvas gives 200. This matches a RectTransform anchored at the canvas

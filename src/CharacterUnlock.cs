@@ -92,6 +92,9 @@ public class CharacterUnlock : MonoBehaviour
 	public void Close ()
 	{
 		Destroy (characterObject);
+		// The camera this screen rendered with, with its texture and the car beneath it.
+		Destroy (img.texture);
+		Destroy (characterObject.transform.parent.gameObject);
 		currentCharacter++;
 		if (currentCharacter >= recentlyUnlocked.Count) {
 			calculateScoreMenu.SetActive(true);
@@ -108,8 +111,8 @@ public class CharacterUnlock : MonoBehaviour
 		GameObject cam = new GameObject("Character Unlock Camera");
 		Camera camera = cam.AddComponent<Camera>();
 		camera.clearFlags = CameraClearFlags.SolidColor;
-		// Only layer 9 is drawn, so the character, its direct children and the car are all moved
-		// to that layer.
+		// Only layer 9 is drawn, so the character and the car, with all their parts, are moved to
+		// that layer.
 		camera.cullingMask = 1 << 9;
 		camera.backgroundColor = Color.clear;
 		camera.depth = -5;
@@ -177,8 +180,8 @@ public class CharacterUnlock : MonoBehaviour
 			GetComponentInChildren<ShareButton> ().gameObject.SetActive (false);
 		}
 
-		// Only direct children are moved; deeper descendants keep their layer.
-		foreach (Transform child in characterObject.transform) {
+		// Every descendant is moved, however deep it sits.
+		foreach (Transform child in characterObject.GetComponentsInChildren<Transform>(true)) {
 			child.gameObject.layer = 9;
 		}
 
@@ -213,8 +216,8 @@ public class CharacterUnlock : MonoBehaviour
 		// Parented after placing, so the world position and rotation set above are kept.
 		carObject.transform.parent = cam;
 
-		// Set children layers
-		foreach (Transform child in carObject.transform) {
+		// Set the layer of the car and all its descendants
+		foreach (Transform child in carObject.GetComponentsInChildren<Transform>(true)) {
 			child.gameObject.layer = 9;
 		}
 

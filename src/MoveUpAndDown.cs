@@ -7,8 +7,8 @@ public class MoveUpAndDown : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         timer += Time.deltaTime;
-        // The step is taken per frame and not scaled by deltaTime, so the bobbing range depends on
-        // frame rate.
-        transform.Translate(Vector3.up * Mathf.Sin(timer * 2) * 0.0025f);
+        // Scaled by deltaTime, so the bobbing range is the same at any frame rate (at 60 fps a step
+        // of up to 0.0025).
+        transform.Translate(Vector3.up * Mathf.Sin(timer * 2) * 0.15f * Time.deltaTime);
 	}
 }

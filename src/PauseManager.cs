@@ -99,7 +99,7 @@ public class PauseManager : MonoBehaviour
 	{
 		t.gameObject.SetActive(true);
 		t.localScale = Vector3.one*2;
-		lastTime = Time.realtimeSinceStartup;
+		float lastTime = Time.realtimeSinceStartup;
 		float timer = 0;
 		while(timer <= animationTime)
 		{
@@ -146,11 +146,11 @@ public class PauseManager : MonoBehaviour
 
 	private IEnumerator UpdatePausableDeltaTime()
 	{
-		// Both loops end once paused and are only started in Initialize.
-		while (!pause)
+		// Both loops run from Initialize on; the pausable delta is zero while paused.
+		while (true)
 		{
 			float timestamp = Time.realtimeSinceStartup;
-			pausableDeltaTime = timestamp - lastTime;
+			pausableDeltaTime = pause ? 0 : timestamp - lastTime;
 			lastTime = timestamp;
 			yield return null;
 		}
@@ -158,7 +158,7 @@ public class PauseManager : MonoBehaviour
 
 	private IEnumerator UpdateUnpausableDeltaTime()
 	{
-		while (!pause)
+		while (true)
 		{
 			float timestamp = Time.realtimeSinceStartup;
 			unpausableDeltaTime = timestamp - ulastTime;

@@ -80,6 +80,7 @@ public class RewardScreen : MonoBehaviour {
             dismissed = false;
             yield return null;
 
+            Destroy(cam.GetComponent<Camera>().targetTexture);
             Destroy(cam);
         }
 
@@ -103,13 +104,12 @@ public class RewardScreen : MonoBehaviour {
 
         SetObjectLayerRecursive(character, 9);
 
-        Analytics.CustomEvent("characterUnlock", new Dictionary<string, object> {
-            { "character", PrefabPool.characters[id].name }
-        });
-
         // A preview's unlockDistance is above the scaled distance. It gets the "next character"
-        // text instead of the share message.
+        // text instead of the share message, and no unlock event.
         if (info.unlockDistance <= distance) {
+            Analytics.CustomEvent("characterUnlock", new Dictionary<string, object> {
+                { "character", PrefabPool.characters[id].name }
+            });
             GetComponentInChildren<ShareButton>().text = "I just reached " + ScoreSystem.GetDistanceScore() + "km and unlocked " + character.name.Split('_')[0] + " in Nitro Dash! Download now at https://download.example/nitrodash";
             laurels.SetActive(true);
         } else {
@@ -146,7 +146,7 @@ public class RewardScreen : MonoBehaviour {
         camera.depth = -5;
 
         RawImage image = GetComponentInChildren<RawImage>();
-        // A new camera and texture are made for each queued reward.
+        // A new camera and texture are made for each queued reward; both go once it is dismissed.
         RenderTexture tex = new RenderTexture(800, 600, 16, RenderTextureFormat.ARGB32);
         camera.targetTexture = tex;
         image.texture = tex;
@@ -155,7 +155,7 @@ public class RewardScreen : MonoBehaviour {
     void SetObjectLayerRecursive(GameObject obj, int layer) {
         obj.layer = layer;
         foreach (Transform t in obj.transform) {
-            t.gameObject.layer = layer;
+            SetObjectLayerRecursive(t.gameObject, layer);
         }
     }
 

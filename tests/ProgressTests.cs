@@ -39,6 +39,8 @@ public class ProgressTests
         EndRun(5200);
         Assert.Contains("reached 5.2km and unlocked Clown", Shared());
         Assert.True(Active("Laurels"));
+        Transform cam = Commands.Find("Reward Unlock Camera").transform;
+        Assert.All(cam.GetComponentsInChildren<Transform>(true), t => Assert.True(t == cam || t.gameObject.layer == 9)); // the camera draws every part
         Assert.True(SecurePlayerPrefs.GetBool("CharacterUnlocked1") && SecurePlayerPrefs.GetBool("CharacterUnlocked2"));
         Assert.Equal(5000, SecurePlayerPrefs.GetInt("StartDistance"));
         Assert.Equal("Prisoner_Brown", SecurePlayerPrefs.GetString("Character"));
