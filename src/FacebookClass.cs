@@ -82,7 +82,8 @@ public class FacebookClass : MonoBehaviour
 
 	void OnPermissionsReceived(IResult result)
 	{
-		if (result != null)
+		// A failed request has no data; the permissions stay as they were.
+		if (result != null && string.IsNullOrEmpty(result.Error))
 		{
 			List<object> permsResult = result.ResultDictionary["data"] as List<object>;
 
@@ -239,7 +240,8 @@ public class FacebookClass : MonoBehaviour
 
 		var list = new List<object>();
 
-		if (dict.TryGetValue("data", out scoresh))
+		// An empty or non-JSON body, as from a failed request, gives no scores.
+		if (dict != null && dict.TryGetValue("data", out scoresh))
 		{
 			list = (List<object>)scoresh;
 		}

@@ -56,6 +56,9 @@ public class FriendFlag : MonoBehaviour
 		int y = (int)((texture.height - textureSize) / 2.0f);
 
 		Texture2D tex = Crop(texture, new Rect(x, y, textureSize, textureSize));
+		// The downloaded picture and the request are done with once cropped.
+		Destroy(texture);
+		www.Dispose();
 		Rect rect = new Rect(0, 0, tex.width, tex.height);
 
 		Material m = new Material(material);

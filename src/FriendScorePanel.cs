@@ -44,6 +44,9 @@ public class FriendScorePanel : MonoBehaviour
 		int y = (int)((texture.height - textureSize) / 2.0f);
 
 		img.texture = Crop(texture, new Rect(x, y, textureSize, textureSize));
+		// The downloaded picture and the request are done with once cropped.
+		Destroy(texture);
+		www.Dispose();
 	}
 
 	Texture2D Crop(Texture2D source, Rect sourceRect)

@@ -37,6 +37,8 @@ public class FriendScores : MonoBehaviour
     {
       Destroy(instance);
     }
+    // Undoes RenderList's move, so each opening starts from the same place.
+    content.Translate(Vector3.up * content.sizeDelta.y / 2.0f);
   }
   
   void ScoreHandler(Facebook.Unity.IGraphResult result)
@@ -103,7 +105,8 @@ public class FriendScores : MonoBehaviour
     
     var list = new List<object>();
 
-    if (dict.TryGetValue("data", out scoresh))
+    // An empty or non-JSON body, as from a failed request, gives no scores.
+    if (dict != null && dict.TryGetValue("data", out scoresh))
     {
       list = (List<object>) scoresh;
     }

@@ -61,8 +61,8 @@ public class InitNotifications : MonoBehaviour
     {
         if (additionalData != null && additionalData.ContainsKey("gears"))
         {
-            // The value must be a boxed int; any other boxed numeric type makes this cast throw.
-            Upgrades.instance.AddGearsWithAnimation((int)additionalData["gears"]);
+            // A payload parsed from JSON holds its numbers as long or double, so the value is converted.
+            Upgrades.instance.AddGearsWithAnimation(System.Convert.ToInt32(additionalData["gears"]));
         }
     }
 

@@ -55,9 +55,9 @@ public class SaveDataBundle
 
 		PlayerPrefs.SetInt("WelcomeGift", welcomeGift);
 
-		// Reads one entry per entry in PrefabPool.characters. A saved list shorter than that
-		// throws here, after the earlier keys are already written.
-		for (int i = 0; i < PrefabPool.characters.Length; i++) {
+		// One entry per character, as far as the saved list goes: a save made before newer
+		// characters were added leaves theirs as they are.
+		for (int i = 0; i < Mathf.Min(PrefabPool.characters.Length, charactersUnlocked.Count); i++) {
 			SecurePlayerPrefs.SetBool("CharacterUnlocked" + i, charactersUnlocked[i]);
 		}
 		

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 public class ShareScore : MonoBehaviour {
 
@@ -10,6 +11,15 @@ public class ShareScore : MonoBehaviour {
         // The banner stays hidden while the screen is read and shared, and is shown again
         // afterwards.
         BannerAd.instance.Hide();
+        StartCoroutine(Capture());
+    }
+
+    /// <summary>
+    /// The screen can be read only once the frame is drawn, so the capture waits for its end.
+    /// </summary>
+    IEnumerator Capture()
+    {
+        yield return new WaitForEndOfFrame();
 
         Texture2D screenshot = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, true);
         // Reads the whole screen, so the texture has to be created at the screen's width and

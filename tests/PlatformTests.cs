@@ -109,6 +109,11 @@ public class PlatformTests
         var rows = Object.FindObjectsOfType<FriendScorePanel>().ToDictionary(p => p.name);
         Assert.Equal("12.3km 0.0km", ((Text)Get(rows["Ann"], "scoreText")).text + " " + ((Text)Get(rows["Bob"], "scoreText")).text);
         Assert.Equal(4, ((RawImage)Get(rows["Bob"], "img")).texture.width);
+        Transform content = Commands.Find("FriendScores").transform.Find("Content");
+        Vector3 listed = content.position;
+        Commands.Find("FriendScores").SetActive(false);
+        Do("click FacebookButton Click");
+        Assert.Equal(listed, content.position); // opened again, the list stays in view
 
         Do("click LeaderBoards ReportScore 4200");
         Assert.True(Shown("PublishDialog"));
@@ -132,6 +137,17 @@ public class PlatformTests
         Start("MainMenu", () => FB.Declined.Add("user_friends"));
         Do("click FacebookButton Click");
         Assert.True(Shown("PermissionsDialog"));
+
+        // With no network every Graph request fails: the lists stay empty, and at the next start
+        // the login check still runs.
+        Start("MainMenu", () => FB.Failure = "Network unreachable");
+        Do("click FacebookButton Click");
+        Do("click FacebookButton Click");
+        Assert.True(Shown("FriendScores") && FacebookClass.instance.friendList.Count == 0);
+        Engine.Reset();
+        FB.Reset(true);
+        Do("load MainMenu");
+        Assert.True(Shown("PermissionsDialog"));
     }
 
     [Fact]
@@ -149,6 +165,14 @@ public class PlatformTests
         Assert.Equal(2, SecurePlayerPrefs.GetInt("Jumpdistance"));
         Assert.True(SecurePlayerPrefs.GetBool("CharacterUnlocked3"));
         Assert.Equal(1, PlayerPrefs.GetInt("WelcomeGift"));
+
+        // A save made before the last two characters were added still loads.
+        GameObject[] characters = PrefabPool.characters;
+        PrefabPool.characters = characters.Take(3).ToArray();
+        byte[] older = SaveDataBundle.ToByteArray(new SaveDataBundle());
+        PrefabPool.characters = characters;
+        Assert.NotNull(SaveDataBundle.FromByteArray(older));
+        Assert.True(SecurePlayerPrefs.GetBool("CharacterUnlocked3"));
     }
 
     [Fact]
@@ -204,11 +228,14 @@ public class PlatformTests
         Start("MainScene");
         BannerView banner = BannerView.Created.Last();
         Assert.True(banner.IsLoaded && !banner.IsShown);
+        int events = Analytics.events.Count;
         Crash("Decline");
-        Assert.Contains(Analytics.events, e => e.Key == "characterUnlock");
+        Assert.DoesNotContain(Analytics.events.Skip(events), e => e.Key == "characterUnlock"); // the next character was only previewed
         Do("wait 0.1");
         Assert.Equal(1, InterstitialAd.Created.Skip(ads).Sum(a => a.ShowCount));
-        Do("click ShareScore Clicked");
+        Find<ShareScore>("ShareScore").Clicked();
+        Assert.True(!banner.IsShown && UberPlugin.instance.LastText == null); // the screen is read once the frame is drawn
+        Do("wait 0.02");
         Assert.True(banner.IsShown);
         Assert.StartsWith("Try to beat my score of 0", UberPlugin.instance.LastText);
         Assert.Equal(1920, UberPlugin.instance.LastImage.height);
@@ -310,6 +337,8 @@ public class PlatformTests
         Start("MainMenu");
         Assert.Equal(0, Gears());
         Assert.False(InitNotifications.getFreeCharacter);
+        OneSignal.DeliverNotification("Gift", new Dictionary<string, object> { { "gears", 25L } }, false); // as parsed from JSON
+        Assert.Equal(25, Gears());
         Logger.Log("hidden");
         Do("wait 0.1");
         Assert.False(Shown("Logger"));

@@ -22,12 +22,13 @@ namespace Facebook.Unity
 
     internal class FacebookResult : ILoginResult, IGraphResult, IAppInviteResult
     {
-        public FacebookResult(Dictionary<string, object> body)
+        public FacebookResult(Dictionary<string, object> body, string error = null)
         {
-            RawResult = JsonSerializer.Serialize(body);
+            RawResult = body != null ? JsonSerializer.Serialize(body) : "";
             ResultDictionary = body;
+            Error = error;
         }
-        public string Error { get { return null; } }
+        public string Error { get; private set; }
         public IDictionary<string, object> ResultDictionary { get; private set; }
         public string RawResult { get; private set; }
         public bool Cancelled { get { return false; } }
@@ -45,6 +46,7 @@ namespace Facebook.Unity
         const string LocalUserId = "100001", LocalUserName = "Player";
         static readonly List<string> granted = new List<string>();
         public static readonly List<string> Declined = new List<string>(); // test control: what the player declines at login
+        public static string Failure; // test control: every GET answers with this error and an empty body, as with no network
         static readonly List<Dictionary<string, object>> friends = new List<Dictionary<string, object>>();
         static long? myScore;
 
@@ -83,6 +85,11 @@ namespace Facebook.Unity
                 if (granted.Contains("publish_actions")) myScore = long.Parse(formData["score"]);
                 return;
             }
+            if (Failure != null)
+            {
+                callback(new FacebookResult(null, Failure));
+                return;
+            }
             if (query.Trim('/') == "me/permissions")
             {
                 callback(new FacebookResult(new Dictionary<string, object> { { "data", granted.Select(p =>
@@ -116,10 +123,13 @@ namespace Facebook.Unity
             friends.Add(ScoreRow(id, name, score));
         }
 
-        public static void Reset()
+        // keepLogin: the app starts again with the player still logged in.
+        public static void Reset(bool keepLogin = false)
         {
             IsInitialized = false;
             AppId = null;
+            if (keepLogin) return;
+            Failure = null;
             AccessToken.CurrentAccessToken = null;
             granted.Clear();
             Declined.Clear();

@@ -7,9 +7,11 @@ namespace Facebook.MiniJSON
     public static class Json
     {
         // Objects become Dictionary<string, object>, arrays List<object>, strings string, numbers long.
+        // Text that is no JSON, an empty body included, gives null.
         public static object Deserialize(string json)
         {
-            using (var doc = JsonDocument.Parse(json)) return Convert(doc.RootElement);
+            try { using (var doc = JsonDocument.Parse(json)) return Convert(doc.RootElement); }
+            catch (JsonException) { return null; }
         }
 
         static object Convert(JsonElement e)

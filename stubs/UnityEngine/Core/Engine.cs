@@ -83,6 +83,9 @@ namespace UnityEngine
             ResumeCoroutines();
             RunInvokes();
             Pass("LateUpdate");
+            // The frame is drawn: coroutines waiting for its end go on.
+            foreach (Coroutine co in coroutines.ToArray())
+                if (!co.done && co.wait is WaitForEndOfFrame && !Object.IsNull(co.owner) && co.owner.go.activeInHierarchy) Advance(co);
             EndOfFrame();
         }
 
@@ -240,6 +243,7 @@ namespace UnityEngine
             switch (co.wait)
             {
                 case WaitForSeconds _: return Time.timeD >= co.until - 1e-6;
+                case WaitForEndOfFrame _: return false;
                 case Coroutine c: return c.done;
                 case CustomYieldInstruction c: return !c.keepWaiting;
                 default: return true;
@@ -401,6 +405,8 @@ namespace UnityEngine
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public abstract class CustomYieldInstruction
     {

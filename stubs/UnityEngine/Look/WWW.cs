@@ -66,6 +66,9 @@ namespace UnityEngine
             lock (gate) { data = bytes ?? new byte[0]; err = error; done = true; }
         }
 
+        // Frees the downloaded data.
+        public void Dispose() { lock (gate) data = new byte[0]; }
+
         public override bool keepWaiting { get { lock (gate) return !done; } }
         public string error { get { lock (gate) return err; } }
         byte[] Bytes { get { lock (gate) return done ? data : new byte[0]; } }
