@@ -73,7 +73,7 @@ public class CalculateScoreMenu : MonoBehaviour
                 }
             }
 
-            PlayerPrefs.SetInt("ratingscreencounter", ratingscreencounter += 1);
+            PlayerPrefs.SetInt("ratingscreencounter", ratingscreencounter + 1);
         }
         SelectNextScore(0);
     }
@@ -152,7 +152,7 @@ public class CalculateScoreMenu : MonoBehaviour
     {
         score.gameObject.SetActive(true);
 
-        score.transform.localScale = new Vector3(1, 1, 1) * 2;
+        score.transform.localScale = Vector3.one * 2;
 
         float timer = 0;
 
@@ -160,11 +160,11 @@ public class CalculateScoreMenu : MonoBehaviour
         // short of 1.
         while (timer <= animationTime)
         {
-            score.transform.localScale = Vector3.Lerp(new Vector3(1, 1, 1) * 2, new Vector3(1, 1, 1), Mathf.SmoothStep(0, 1, timer / animationTime));
+            score.transform.localScale = Vector3.Lerp(Vector3.one * 2, Vector3.one, Mathf.SmoothStep(0, 1, timer / animationTime));
             timer += Time.deltaTime;
             yield return null;
         }
-        score.transform.localScale = new Vector3(1, 1, 1);
+        score.transform.localScale = Vector3.one;
         yield return new WaitForSeconds(delay);
         callback(i + 1);
     }

@@ -149,14 +149,6 @@ public class Character : MonoBehaviour {
             {
                 AutoJumpButton.blinking = false;
 
-                Vector3 pos = Vector3.zero;
-
-                pos = nearest.transform.position - nearest.transform.forward;
-
-                float distance = Vector3.Distance(transform.position, pos);
-
-                Vector3 carPos = Camera.main.WorldToScreenPoint(pos);
-
                 altJump = true;
 
                 LerpTo(nearest);
@@ -172,7 +164,6 @@ public class Character : MonoBehaviour {
     {
         if (currentCarMovement == null) return null;
         float actualJumpDistance = jumpDistance;
-        List<CarMovement> nearestCars = new List<CarMovement>();
 
         CarMovement nearest = null;
         float dist = Mathf.Infinity;

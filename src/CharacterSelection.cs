@@ -380,13 +380,10 @@ public class CharacterSelection : MonoBehaviour
             }
             else
             {
-                // A zero quaternion with y set to 1 is (0,1,0,0), a 180° turn about y.
-                Quaternion s;
-                s = new Quaternion();
-                s.y++;
-                obj.transform.localScale = new Vector3(1, 1, 1);
+                obj.transform.localScale = Vector3.one;
                 obj.GetComponent<Rotator>().enabled = false;
-                obj.transform.rotation = s;
+                // (0, 1, 0, 0) is a 180° turn about y.
+                obj.transform.rotation = new Quaternion(0, 1, 0, 0);
             }
             j++;
         }

@@ -210,7 +210,7 @@ public class CharacterUnlock : MonoBehaviour
 
 		// Edit clown white position
 		if (carObject.name == "Clown_White(Clone)" || carObject.name == "Prisoner_Brown(Clone)") {
-			carObject.transform.Translate (new Vector3(0, 0, 1), Space.World);
+			carObject.transform.Translate (Vector3.forward, Space.World);
 		}
 
 		// Parented after placing, so the world position and rotation set above are kept.

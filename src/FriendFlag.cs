@@ -59,7 +59,6 @@ public class FriendFlag : MonoBehaviour
 		// The downloaded picture and the request are done with once cropped.
 		Destroy(texture);
 		www.Dispose();
-		Rect rect = new Rect(0, 0, tex.width, tex.height);
 
 		Material m = new Material(material);
 		m.SetTexture("_MainTex", tex);

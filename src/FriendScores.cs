@@ -81,7 +81,6 @@ public class FriendScores : MonoBehaviour
     {
       var instance = GameObject.Instantiate(panel);
       instance.transform.SetParent(panel.transform.parent, false);
-      var rect = (RectTransform)instance.transform;
 
       panels.Add(instance);
       
@@ -89,7 +88,7 @@ public class FriendScores : MonoBehaviour
       instancePanel.name = names[i];
       
       var intScore = System.Int32.Parse(scores[i]);
-      var scoreInMeters = (double)intScore / 1000.0;
+      var scoreInMeters = intScore / 1000.0;
 
       instancePanel.score = scoreInMeters.ToString("0.0") + "km";
       instancePanel.imageURL = "https://graph.facebook.com/" + userids[i] + "/picture?type=large";

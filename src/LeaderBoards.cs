@@ -33,7 +33,7 @@ public class LeaderBoards : MonoBehaviour
 			PlayerPrefs.SetInt("BestScore", score);
 		}
 		
-		Social.ReportScore((long) score, leaderboard.id, success => {
+		Social.ReportScore(score, leaderboard.id, success => {
 			Debug.Log(success ? "Reported score!" : "Failed to report score");
 		});
 	}

@@ -17,7 +17,7 @@ public class LoadSelectedCar : MonoBehaviour
             if (car.name == ResetContainer.car && ResetContainer.hasReset) {
                 selectedCar = (GameObject)Instantiate(car);
                 selectedCar.transform.parent = transform.parent;
-                selectedCar.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
+                selectedCar.transform.localPosition = Vector3.zero;
                 // Negative Z scale mirrors the model along its length to face the parent's
                 // forward.
                 selectedCar.transform.localScale = new Vector3(1.0f, 1.0f, -1.0f);
@@ -27,7 +27,7 @@ public class LoadSelectedCar : MonoBehaviour
         if (!selectedCar) {
             selectedCar = (GameObject)Instantiate(defaultCar);
             selectedCar.transform.parent = transform.parent;
-            selectedCar.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
+            selectedCar.transform.localPosition = Vector3.zero;
             selectedCar.transform.localScale = new Vector3(1.0f, 1.0f, -1.0f);
             carMesh = selectedCar.transform;
         }

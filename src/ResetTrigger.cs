@@ -59,7 +59,7 @@ public class ResetTrigger : MonoBehaviour {
                 startPosition = target.localPosition;
                 currentPosition--;
                 if( currentPosition >= 0) targetPosition = positions[currentPosition];
-                timer = 0f + Time.deltaTime * 5;
+                timer = Time.deltaTime * 5;
             }
 
             yield return null;

@@ -123,11 +123,11 @@ public class RewardScreen : MonoBehaviour {
 
     void SpawnCar(string characterName, Transform cam) {
         Object car = Resources.Load("NonPlayableCars/" + characterName);
-        Vector3 rotation = new Vector3(5f, -132f, 30 - 12);
+        Vector3 rotation = new Vector3(5f, -132f, 18f);
         GameObject model = (GameObject)Object.Instantiate(car, new Vector3(0, -1.5f, 7), Quaternion.Euler(rotation));
 
         if (model.name == "Clown_White(Clone)" || model.name == "Prisoner_Brown(Clone)") {
-            model.transform.Translate(new Vector3(0, 0, 1), Space.Self);
+            model.transform.Translate(Vector3.forward, Space.Self);
         }
         
         model.transform.parent = cam;

@@ -19,7 +19,7 @@ public class SaveGameUploader : MonoBehaviour
 	void Awake () 
 	{
 		if (instance == null)
-			instance = (SaveGameUploader)this;
+			instance = this;
 		else
 		{
 			Destroy(this.gameObject);

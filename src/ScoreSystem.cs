@@ -55,7 +55,7 @@ public class ScoreSystem : MonoBehaviour {
 			if (lerpingBack)
 				lerpTimer -= Time.deltaTime * 5;
 
-			rect.localScale = Vector3.Lerp(new Vector3(1, 1, 1), new Vector3(1.1f, 1.1f, 1.1f), Mathf.SmoothStep(0, 1, lerpTimer));
+			rect.localScale = Vector3.Lerp(Vector3.one, new Vector3(1.1f, 1.1f, 1.1f), Mathf.SmoothStep(0, 1, lerpTimer));
 
 			double distance = Math.Round((totalScore / 1000d), 1);
 

@@ -18,7 +18,7 @@ public class SettingsMenuBooleans : MonoBehaviour
 		if (toggle)
 		{
 			// Only a stored 1 reads as on; 0 or any other value reads as off.
-			toggle.isOn = PlayerPrefs.GetInt(type.ToString(), defaultValue) == 1 ? true : false;
+			toggle.isOn = PlayerPrefs.GetInt(type.ToString(), defaultValue) == 1;
 		}
 	}
 

@@ -21,7 +21,7 @@ public class ShareButton : MonoBehaviour {
             reward = true;
             objectToEnable.SetActive(true);
         }
-        PlayerPrefs.SetInt("shareCounter", (count += 1));
+        PlayerPrefs.SetInt("shareCounter", count + 1);
         // If the download fails or comes back empty, the default text is kept.
         StartCoroutine(FetchText());
 	}
