@@ -60,20 +60,20 @@ public class CalculateScoreMenu : MonoBehaviour
             // The counter defaults to 1 and goes up on every record run. The rating screen opens
             // on the second record run, and on the fifth only if "ratingGiven" was never set.
             // After that there is no prompt.
-            int ratingscreencounter = PlayerPrefs.GetInt("ratingscreencounter", 1);
-            if (ratingscreencounter == 2)
+            int ratingScreenCounter = PlayerPrefs.GetInt("ratingscreencounter", 1);
+            if (ratingScreenCounter == 2)
             {
                 Invoke("ActivateRatingScreen", 1);
             }
             else
             {
-                if (ratingscreencounter == 5 && !PlayerPrefs.HasKey("ratingGiven"))
+                if (ratingScreenCounter == 5 && !PlayerPrefs.HasKey("ratingGiven"))
                 {
                     Invoke("ActivateRatingScreen", 1);
                 }
             }
 
-            PlayerPrefs.SetInt("ratingscreencounter", ratingscreencounter + 1);
+            PlayerPrefs.SetInt("ratingscreencounter", ratingScreenCounter + 1);
         }
         SelectNextScore(0);
     }

@@ -16,7 +16,7 @@ public class Character : MonoBehaviour {
     private bool jumping = false;
     private Vector3 startPos;
     private Vector3 targetPos;
-    private CarMovement altTargetPos;
+    private CarMovement altTargetCar;
     [SerializeField]
     private float jumpTimerSpeed;
     private float jumpTimer = 0;
@@ -136,7 +136,7 @@ public class Character : MonoBehaviour {
 
         transform.LookAt(car.transform);
         startPos = transform.localPosition;
-        altTargetPos = car;
+        altTargetCar = car;
     }
 
     public void AutoJump()
@@ -256,7 +256,7 @@ public class Character : MonoBehaviour {
             NewPauseManager.instance.DisablePause();
             cameraFollower.SwitchTarget(transform);
 
-            if(altTargetPos == null)
+            if(altTargetCar == null)
             {
                 jumping = false;
                 altJump = false;
@@ -266,7 +266,7 @@ public class Character : MonoBehaviour {
             }
             // The target's localPosition is used in the character's local space. This only lines
             // up while both share the same parent.
-            transform.localPosition = Vector3.Lerp(startPos, altTargetPos.transform.localPosition, jumpTimer);
+            transform.localPosition = Vector3.Lerp(startPos, altTargetCar.transform.localPosition, jumpTimer);
             jumpTimer += Time.deltaTime * jumpTimerSpeed;
 
             RaycastHit hit;

@@ -12,11 +12,11 @@ public class CharacterFollower : MonoBehaviour
     [SerializeField]
     Vector2 offset;
 
-    RectTransform rectTranform;
+    RectTransform rectTransform;
     // Use this for initialization
     void Start()
     {
-        rectTranform = GetComponent<RectTransform>();
+        rectTransform = GetComponent<RectTransform>();
     }
 
     // Update is called once per frame
@@ -29,6 +29,6 @@ public class CharacterFollower : MonoBehaviour
         // centre.
         Vector2 positionInCanvas = new Vector2(posOnScreen.x * canvas.sizeDelta.x - canvas.sizeDelta.x * 0.5f, posOnScreen.y * canvas.sizeDelta.y - canvas.sizeDelta.y * 0.5f) + offset;
 
-        rectTranform.anchoredPosition = positionInCanvas;
+        rectTransform.anchoredPosition = positionInCanvas;
     }
 }

@@ -101,9 +101,9 @@ public class CharacterRandomizer : MonoBehaviour
 			// The 3D preview camera is hidden under the funds dialog and restored by
 			// FundsCallback.
 			randomCharacterCamera.SetActive(false);
-			GameObject gObject = (GameObject) Instantiate(insufficientFundsPrefab);
-			gObject.transform.SetParent(transform.root, false);
-			gObject.GetComponent<FundsDialog>().fundsCallback += FundsCallback;
+			GameObject dialog = (GameObject) Instantiate(insufficientFundsPrefab);
+			dialog.transform.SetParent(transform.root, false);
+			dialog.GetComponent<FundsDialog>().fundsCallback += FundsCallback;
 		}
 	}
 

@@ -23,50 +23,50 @@ public class CreateCharacter : MonoBehaviour {
 	{
 		string character = SecurePlayerPrefs.GetString("Character", defaultCharacter);
 
-		GameObject CarObject = null;
-		foreach(GameObject GO in cars)
+		GameObject carObject = null;
+		foreach(GameObject car in cars)
 		{
 			// A car is reused only after a reset that names it. Otherwise the saved character is
 			// loaded from Resources.
-			if(GO.name == ResetContainer.car)
+			if(car.name == ResetContainer.car)
             {
 				if (ResetContainer.hasReset)
                 {
-                    CarObject = (GameObject)Instantiate(GO);
+                    carObject = (GameObject)Instantiate(car);
                     // The AI scripts are removed so only player input drives the car.
-                    Destroy(CarObject.GetComponent<AICarBase>());
-                    Destroy(CarObject.GetComponent<AICarPolice>());
-                    CarObject.transform.position = new Vector3(5.26f, 0f, 50f);
-                    CarObject.GetComponent<CarMovement>().usedByPlayer = true;
+                    Destroy(carObject.GetComponent<AICarBase>());
+                    Destroy(carObject.GetComponent<AICarPolice>());
+                    carObject.transform.position = new Vector3(5.26f, 0f, 50f);
+                    carObject.GetComponent<CarMovement>().usedByPlayer = true;
                     break;
 				}
 			}
 		}
-		if(CarObject == null)
+		if(carObject == null)
         {
 
-			UnityEngine.Object _object = Resources.Load("PlayableCars/" + character);
-			CarObject = (GameObject)Instantiate(_object);
+			UnityEngine.Object carPrefab = Resources.Load("PlayableCars/" + character);
+			carObject = (GameObject)Instantiate(carPrefab);
 		}
-		GetComponent<CameraFollower>().SwitchTarget(CarObject.transform);
+		GetComponent<CameraFollower>().SwitchTarget(carObject.transform);
 		// The player's car never spawns coins.
-		Destroy(CarObject.GetComponent<CoinSpawner>());
+		Destroy(carObject.GetComponent<CoinSpawner>());
 
-		CarObject.transform.parent = this.generator;
-		CarObject.GetComponent<CarMovement>().carMesh = CarObject.GetComponentInChildren<MeshFilter>().transform;
+		carObject.transform.parent = this.generator;
+		carObject.GetComponent<CarMovement>().carMesh = carObject.GetComponentInChildren<MeshFilter>().transform;
 
-		playerCharacter.transform.parent = CarObject.transform;
+		playerCharacter.transform.parent = carObject.transform;
 		
-		Vector3 pos = CarObject.transform.position; 
+		Vector3 pos = carObject.transform.position; 
 		// Puts the driver on top of the collider. For example, a size.y of 2 and a center.y of 0.5
 		// raise the driver by 1.5.
-		pos.y += CarObject.GetComponent<BoxCollider>().size.y * 0.5f + CarObject.GetComponent<BoxCollider>().center.y;
+		pos.y += carObject.GetComponent<BoxCollider>().size.y * 0.5f + carObject.GetComponent<BoxCollider>().center.y;
         playerCharacter.transform.position = pos;
 
 		playerCharacter.Initialize();
 		
-		Transform carMesh = CarObject.GetComponent<CarMovement>().carMesh;
+		Transform carMesh = carObject.GetComponent<CarMovement>().carMesh;
 		// Needs carMesh set above and a child named "NOS" under it.
-		CarObject.GetComponent<CarMovement>().nos = carMesh.FindChild("NOS").gameObject;
+		carObject.GetComponent<CarMovement>().nos = carMesh.FindChild("NOS").gameObject;
 	}
 }

@@ -236,14 +236,14 @@ public class FacebookClass : MonoBehaviour
 	private List<object> DeserializeScores(string response)
 	{
 		var dict = Json.Deserialize(response) as Dictionary<string, object>;
-		object scoresh;
+		object data;
 
 		var list = new List<object>();
 
 		// An empty or non-JSON body, as from a failed request, gives no scores.
-		if (dict != null && dict.TryGetValue("data", out scoresh))
+		if (dict != null && dict.TryGetValue("data", out data))
 		{
-			list = (List<object>)scoresh;
+			list = (List<object>)data;
 		}
 
 		return list;

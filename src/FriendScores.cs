@@ -45,20 +45,20 @@ public class FriendScores : MonoBehaviour
   {
     Debug.LogFormat("FB Score result: {0}", result.RawResult);
 
-    List<object> dataarray = DeserializeJSON(result.RawResult);
+    List<object> scoresList = DeserializeJSON(result.RawResult);
 
     names = new List<string>();
     userids = new List<string>();
     scores = new List<string>();
 
-    for (int i = 0; i < dataarray.Count; i++)
+    for (int i = 0; i < scoresList.Count; i++)
     {
-      var scoredict = (Dictionary<string, object>) dataarray[i];
-      var user = (Dictionary<string,object>)scoredict["user"];
+      var score = (Dictionary<string, object>) scoresList[i];
+      var user = (Dictionary<string,object>)score["user"];
 
       names.Add(user["name"].ToString());
       userids.Add(user["id"].ToString());
-      scores.Add(scoredict["score"].ToString());
+      scores.Add(score["score"].ToString());
 
       Debug.Log(userids[i]);
     }
@@ -88,9 +88,9 @@ public class FriendScores : MonoBehaviour
       instancePanel.name = names[i];
       
       var intScore = System.Int32.Parse(scores[i]);
-      var scoreInMeters = intScore / 1000.0;
+      var scoreInKm = intScore / 1000.0;
 
-      instancePanel.score = scoreInMeters.ToString("0.0") + "km";
+      instancePanel.score = scoreInKm.ToString("0.0") + "km";
       instancePanel.imageURL = "https://graph.facebook.com/" + userids[i] + "/picture?type=large";
 
       instance.SetActive(true); 
@@ -100,14 +100,14 @@ public class FriendScores : MonoBehaviour
   static List<object> DeserializeJSON (string response)
   {
     var dict = Json.Deserialize(response) as Dictionary<string, object>;
-    object scoresh;
+    object data;
     
     var list = new List<object>();
 
     // An empty or non-JSON body, as from a failed request, gives no scores.
-    if (dict != null && dict.TryGetValue("data", out scoresh))
+    if (dict != null && dict.TryGetValue("data", out data))
     {
-      list = (List<object>) scoresh;
+      list = (List<object>) data;
     }
 
     return list;

@@ -44,9 +44,9 @@ public class Missile : MonoBehaviour {
 
             float radius = 24f;
             Collider[] hitColliders = Physics.OverlapSphere(transform.position, radius);
-            foreach (Collider cs in hitColliders)
+            foreach (Collider hitCollider in hitColliders)
             {
-                Rigidbody rb = cs.GetComponent<Rigidbody>();
+                Rigidbody rb = hitCollider.GetComponent<Rigidbody>();
                 if (rb != null && !rb.GetComponent<CarInput>())
                 {
                     rb.mass = Mathf.Clamp(rb.mass, 5f, 10f);

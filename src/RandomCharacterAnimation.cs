@@ -4,7 +4,7 @@ public class RandomCharacterAnimation : MonoBehaviour {
 
     private Animator animator;
     private float timer;
-    private float timer2;
+    private float animTimer;
     private float interval;
     private enum animations
     {
@@ -37,13 +37,13 @@ public class RandomCharacterAnimation : MonoBehaviour {
         }
         else
         {
-            timer2 += Time.deltaTime;
-            if (timer2 >= animLength - 0.4f)
+            animTimer += Time.deltaTime;
+            if (animTimer >= animLength - 0.4f)
             {
                 // The 0.4 second early start plus the 0.2 second fade returns to Idle before the
                 // clip ends.
                 animator.CrossFade("Idle", 0.2f);
-                timer2 = 0;
+                animTimer = 0;
                 playingAnim = false;
             }
         }

@@ -36,9 +36,9 @@ public class TapToPlay : MonoBehaviour {
         }
     }
 
-    public void ClickSteeringChoice(bool withOrWithout)
+    public void ClickSteeringChoice(bool onScreenControls)
     {
-        if (withOrWithout)
+        if (onScreenControls)
         {
             // Both choices store the mode and mark the choice as made before starting, so the
             // chooser only ever appears once.

@@ -141,7 +141,7 @@ public class RunTests
 
         Run();
         Do("click AutoJumpButton OnClick");
-        ((CarMovement)Play.Get(Me, "altTargetPos")).GetComponent<CarHealth>().Explode();
+        ((CarMovement)Play.Get(Me, "altTargetCar")).GetComponent<CarHealth>().Explode();
         Do("wait 0.1");
         Assert.True(Me.isDead);
     }
